@@ -1,0 +1,48 @@
+using System;
+
+namespace Coffee.Data
+{
+    /// <summary>
+    /// Flags: one order may carry several states at once, for example Serving | FeeApplied.
+    /// </summary>
+    [Flags]
+    public enum OrderStates
+    {
+        Unknown = 0x0000,
+
+        Serving = 0x0001,
+
+        Moved = 0x0002,
+
+        Canceled = 0x0004,
+
+        Merged = 0x0008,
+
+        Splitted = 0x0010,
+
+        Finished = 0x0020,
+
+        FeeApplied = 0x0040,
+
+        ItemAdded = 0x0080,
+
+        ItemRemoved = 0x0100,
+
+        ValueChanged = 0x0200,
+
+        Lost = 0x0400,
+
+        Online = 0x0800,
+
+        Waiting = 0x1000,
+
+        Delivering = 0x2000,
+
+        Accepted = 0x4000,
+
+        /// <summary>
+        /// Highest bit used; all the values fit in 16 bits.
+        /// </summary>
+        Paid = 0x8000,
+    }
+}

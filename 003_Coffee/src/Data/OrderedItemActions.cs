@@ -1,0 +1,17 @@
+namespace Coffee.Data
+{
+    /// <summary>
+    /// Sequential values, not flags.
+    /// </summary>
+    public enum OrderedItemActions
+    {
+        Create = 0x00,
+        Cancel = 0x01,
+        Move = 0x02,
+        UpdateFees = 0x03,
+        UpdateNotes = 0x04,
+        AddStates = 0x05,
+        Finish = 0x06,
+        UpdateScale = 0x07,
+    }
+}

@@ -1,0 +1,35 @@
+using System;
+using System.Net;
+using Coffee.Common;
+using Coffee.Data;
+using Coffee.Business;
+using Coffee.Synchronization;
+using Coffee.Networking;
+using Shark.Networking;
+using Shark.Components;
+using Shark.Synchronization;
+
+namespace Coffee.Services
+{
+	/// <summary>
+	/// Asks the host for the current scale reading. The request string is ignored.
+	/// </summary>
+	public class OrderedItemScaleHandler : ServiceHandler<String, Decimal>
+	{
+        protected override decimal Process(ServiceRequestInfo<String> info)
+        {
+	        decimal data = Client.Request<String, decimal>("Host.ScaleOrderedItem", "");
+
+			return data;
+        }
+	}
+
+    public class HostScaleOrderedItemHandler : CoffeePrivateLanServiceHandler<string, Decimal>
+    {
+        protected override decimal Process(Business.Staff staff, Int32 client, String data)
+        {
+            // The scale is read from a local service on loopback port 2802 of the host machine.
+            return Communicator.Request<Decimal>(new IPEndPoint(IPAddress.Loopback, 2802), "System.Scale", "");
+        }
+    }
+}

@@ -1,0 +1,33 @@
+using Shark.Components;
+
+using Coffee.Business;
+using Coffee.Common;
+using Coffee.Data;
+using Coffee.Networking;
+
+namespace Coffee.Services
+{
+    /// <summary>
+    /// Releases the tables locked by this till. Returns false when it holds a lock on none of the
+    /// given tables.
+    /// </summary>
+    public class TableUnlockHandler : ServiceHandler<Table[], bool>
+    {
+        protected override bool Process(ServiceRequestInfo<Table[]> info)
+        {
+            if (!ClientHelper.HasLockOnAny(info.Data))
+                return false;
+            lock (DataHelper<TableData>.Locker)
+            {
+                // Local locks are cleared before the host replies, so they are gone even if the
+                // request fails. Updates returned by the host are applied only on a client,
+                // because a host already holds the data.
+                ClientHelper.ClearTableLocks();
+                TableData[] data = Client.Request<Table[], TableData[]>("Host.UnlockTables", info.Data, (TableData[])null);
+                if (data != null && !Networking.Host.Started)
+                    DataHelper<TableData>.Update(data, true);
+            }
+            return true;
+        }
+    }
+}

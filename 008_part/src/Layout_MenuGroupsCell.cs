@@ -1,0 +1,33 @@
+using UnityEngine;
+
+using S = Coffee.Business;
+using System;
+
+[Serializable]
+public class Layout_MenuGroupsCell : LayoutCell
+{
+	internal GO_MenuGroupsCell go;
+	public UILabel lb;
+	public UISprite bg;
+	public Color[] lbColors;
+	public Color[] bgColors;
+	
+	protected override void OnOnDoLayout ()
+	{
+		lb.text = GO.Adapter.Name;
+	}
+
+	public void HighLight(bool doHighLight)
+	{
+		// Highlight is skipped until the cell has been initialized.
+		if(go == null)
+		{
+			return;
+		}
+
+		// Index 0 is the highlighted colour and 1 is the normal one.
+		int color = doHighLight ? 0 : 1;
+		lb.color = lbColors[color];
+		bg.color = bgColors[color];
+	}
+}

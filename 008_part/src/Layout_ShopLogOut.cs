@@ -1,0 +1,4 @@
+[System.Serializable]
+public class Layout_ShopLogOut : Layout {
+   internal GO_ShopLogOut go;
+}

@@ -1,0 +1,13 @@
+namespace Shark.Components
+{
+    public enum ServiceDataTypes : byte
+    {
+        Unknown = 0,
+        /// <summary>
+        /// Marks which side of a call the data fault belongs to; ResponseData is used when a result
+        /// cannot be cast.
+        /// </summary>
+        RequestData = 1,
+        ResponseData = 2,
+    }
+}
