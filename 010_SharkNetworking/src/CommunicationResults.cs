@@ -20,5 +20,11 @@ namespace Shark.Networking
         MalformedResponseData = 8, // The response on the target machine was not returnable
         ServiceProcessingError = 9, // Service processing error on target machine
         NotProcessed = 10, // The service was not processed on target machine
+        FailedBecauseOfSecurity = 11, // Refused locally: the credential was not accepted
+        FailedBecauseOfOperation = 12, // Refused locally: the service could not perform the operation
+        Success = OK,
+        Successful = OK,
+        Exception = ServiceProcessingError,
+        Error = Unknown,
     }
 }

@@ -9,5 +9,9 @@ namespace Shark.Components
         /// </summary>
         RequestData = 1,
         ResponseData = 2,
+        Input = RequestData,
+        Request = RequestData,
+        Argument = RequestData,
+        Output = ResponseData,
     }
 }
