@@ -5,7 +5,7 @@ using System.IO;
 using System.Runtime.Serialization;
 using Shark.Common;
 using Shark.Extensions;
-using Shark.Networking.Communicator;
+using static Shark.Networking.Communicator;
 
 namespace Coffee.Common
 {

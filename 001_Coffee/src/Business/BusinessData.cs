@@ -8,6 +8,7 @@ using ProtoBuf;
 
 namespace Coffee.Business
 {
+    using Services = Shark.Services;
 	/// <summary>
 	/// Base for business objects that hold only an ID and fetch every field through named service
 	/// calls, so each property read is a fresh service round trip rather than a cached value.

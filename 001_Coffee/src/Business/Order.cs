@@ -10,6 +10,7 @@ using Shark;
 
 namespace Coffee.Business
 {
+    using Services = Shark.Services;
     /// <summary>
     /// OrderDataを実体とする、注文クラス
     /// </summary>

@@ -7,6 +7,7 @@ using Shark.Components;
 
 namespace Coffee.Business
 {
+    using Services = Shark.Services;
 	/// <summary>
 	/// A single ordered line in an order. State is a flag set, so an item can be sent, processing
 	/// and served at once.

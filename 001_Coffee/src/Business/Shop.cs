@@ -13,6 +13,7 @@ using Shark.Components;
 
 namespace Coffee.Business
 {
+    using Services = Shark.Services;
     /// <summary>
     /// This is global shop state for the UI: screen, lock, toast and alert flags, plus wrappers
     /// around the server login and terminal services.

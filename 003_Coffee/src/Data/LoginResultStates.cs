@@ -12,6 +12,16 @@ namespace Coffee.Data
         AllocationError = 0x04,
         InvalidCredentialType = 0x05,
         InvalidCredential = 0x06,
-        RequestFailed = 0x07
+        RequestFailed = 0x07,
+        NotLoggedIn = 0x08,
+        NotRegisteredStaff = 0x09,
+        StaffSignedOut = 0x0A,
+        // Other names used for the declared results: every success name is one value.
+        Success = Succeed,
+        Successful = Succeed,
+        Ok = Succeed,
+        PasswordNotCorrect = PasswordError,
+        UseAnother = AllocationError,
+        Fail = RequestFailed,
     }
 }

@@ -28,5 +28,23 @@ namespace Coffee.Data
         ChangeValue = 0x0A,
 
         ChangeStates = 0x0B,
+        Bill = 0x0C,
+        Unbill = 0x0D,
+        Printed = 0x0E,
+        PrintMoveRequest = 0x0F,
+        // Other names used for the declared actions.
+        Add = AddItems,
+        AddItem = AddItems,
+        ChangeItems = AddItems,
+        UpdatedItemCount = RemoveItems,
+        ExtraFeeUpdated = UpdateFees,
+        NoteUpdated = UpdateNotes,
+        Clear = Merge,
+        BulkItemMove = Split,
+        Close = Cancel,
+        Checkout = Finish,
+        UpdateFinancialInformation = ChangeValue,
+        UpdateOrderedItem = ChangeValue,
+        StateChanged = ChangeStates,
     }
 }

@@ -44,5 +44,27 @@ namespace Coffee.Data
         /// Highest bit used; all the values fit in 16 bits.
         /// </summary>
         Paid = 0x8000,
+        // States added after the first release: new bits above the declared ones.
+        Printed = 0x10000,
+        Prebilled = 0x20000,
+        Billed = 0x40000,
+        CheckoutRequired = 0x80000,
+        // Other names used for the declared states.
+        None = Unknown,
+        Open = Serving,
+        CASHIERABLE = Serving,
+        Cancelled = Canceled,
+        Close = Canceled,
+        Blank = Merged,
+        Transferred = Splitted,
+        Completed = Finished,
+        CASHIERED = Finished,
+        Checkout = Finished,
+        ExtraFeeUpdated = FeeApplied,
+        Edited = ItemAdded,
+        Changed = ValueChanged,
+        HasChange = ValueChanged,
+        CheckoutPriceChanged = ValueChanged,
+        DELIVERING = Delivering,
     }
 }

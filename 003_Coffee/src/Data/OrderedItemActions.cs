@@ -13,5 +13,14 @@ namespace Coffee.Data
         AddStates = 0x05,
         Finish = 0x06,
         UpdateScale = 0x07,
+        // Other names used for the declared actions.
+        Add = Create,
+        Cancelation = Cancel,
+        Cancelled = Cancel,
+        UpdateFee = UpdateFees,
+        ChangePrice = UpdateFees,
+        ChangeNotes = UpdateNotes,
+        SetNotes = UpdateNotes,
+        Cashiered = Finish,
     }
 }

@@ -26,6 +26,17 @@ namespace Coffee.Data
 
         Lost = 0x0080,
 
-        Online = 0x0100
+        Online = 0x0100,
+        // States added after the first release: new bits above the declared ones.
+        BarRequested = 0x0200,
+        Printed = 0x0400,
+        // Other names used for the declared states.
+        Sent = Processing,
+        DELIVERED = Served,
+        Transfered = Moved,
+        CANCELED = Canceled,
+        Cancelled = Canceled,
+        Completed = Finished,
+        CASHIERED = Finished,
     }
 }

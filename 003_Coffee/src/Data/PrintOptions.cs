@@ -46,5 +46,15 @@ namespace Coffee.Data
         /// Bit 0x0400 is left out.
         /// </summary>
         All = 0x7BFF,
+        // Other names used for the declared options.
+        ShopName = ShopInformation,
+        Attenders = StaffInformation,
+        ItemNames = ItemName,
+        ItemScales = ItemQuantity,
+        ItemScaledFees = ItemFee,
+        ItemNotes = ItemNote,
+        ItemScaledPrice = ItemPrice,
+        ItemSubtotals = ItemSubtotal,
+        IndividualOrderFees = OrderFee,
     }
 }

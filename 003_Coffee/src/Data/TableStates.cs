@@ -13,5 +13,8 @@ namespace Coffee.Data
         Serving     = 0x0002,
         Locked      = 0x0004,
         Deleted     = 0x0008,
+        Outdated    = 0x0010,
+        Online      = 0x0020,
+        TakenAway   = Online,
     }
 }

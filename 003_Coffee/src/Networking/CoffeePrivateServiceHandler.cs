@@ -1,6 +1,7 @@
 using System.Net;
 using Shark.Networking;
 using Coffee.Data;
+using CommunicationResults = Coffee.Data.CommunicationResults;
 
 namespace Coffee.Networking
 {

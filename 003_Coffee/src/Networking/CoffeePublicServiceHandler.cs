@@ -1,4 +1,5 @@
 using Coffee.Data;
+using CommunicationResults = Coffee.Data.CommunicationResults;
 using Shark.Components;
 using Shark.Networking;
 using System.Net;

@@ -11,7 +11,7 @@ using Coffee.Business;
 using Shark.Common;
 using System.Drawing;
 using Shark.Networking;
-using Shark.Networking.Communicator;
+using static Shark.Networking.Communicator;
 using Coffee.Networking;
 using Coffee.Printing;
 using Coffee.Data;

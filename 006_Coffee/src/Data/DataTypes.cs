@@ -38,6 +38,22 @@ namespace Coffee.Data
 
 		PrintingGroups = 14,
 
-        QueuedOrders = 15       
+        QueuedOrders = 15,
+
+        // Singular names used for the declared types.
+        Staff = Staffs,
+        MenuItem = MenuItems,
+        MenuGroup = MenuGroups,
+        Table = Tables,
+        TableGroup = TableGroups,
+        TableLock = TableLocks,
+        TableLockInfo = TableLocks,
+        Order = Orders,
+        OrderedItem = OrderedItems,
+        Fee = Fees,
+        Currency = Currencies,
+        Note = Notes,
+        Printer = Printers,
+        PrintingGroup = PrintingGroups,
 	}
 }
