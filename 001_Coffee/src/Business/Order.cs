@@ -17,8 +17,16 @@ namespace Coffee.Business
     [ProtoContract]
     [DataContract]
     public class Order :
-        BusinessData<Order, OrderData>
+        BusinessData<Order, OrderData>, ISecurable
     {
+        /// <summary>
+        /// An order on a table needs the lock of that table.
+        /// </summary>
+        public bool NeedsLock(int clientID)
+        {
+            return this.Data.TableID != 0 && !Coffee.Common.HostHelper.ClientHasLocks(clientID, this.Table);
+        }
+
         /// <summary>
         /// 注文のIDを取得します
         /// </summary>

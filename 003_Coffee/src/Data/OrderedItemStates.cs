@@ -36,7 +36,7 @@ namespace Coffee.Data
         Transfered = Moved,
         CANCELED = Canceled,
         Cancelled = Canceled,
-        Completed = Finished,
+        Completed = Canceled,
         CASHIERED = Finished,
     }
 }

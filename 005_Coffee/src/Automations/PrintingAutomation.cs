@@ -10,7 +10,6 @@ using Coffee.Networking;
 using Shark;
 using Shark.Common;
 using Shark.Components;
-using Shark.Properties;
 
 namespace Coffee.Automations
 {

@@ -5,7 +5,6 @@ using Coffee.Data;
 using Coffee.Networking;
 using Shark.Common;
 using Shark.Components;
-using Shark.Logging;
 
 namespace Coffee.Automations
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using System.Net.Sockets;
-using Shark.Logging;
 using Shark.Networking;
 using Coffee.Data;
 using Coffee.Business;

@@ -1,6 +1,5 @@
 using Coffee.Business;
 using Shark.Components;
-using Shark.Data;
 using Shark.Networking;
 using System.Net;
 

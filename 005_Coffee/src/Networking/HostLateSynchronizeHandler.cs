@@ -3,7 +3,6 @@ using Shark;
 using Shark.Networking;
 
 using Coffee.Synchronization;
-using Coffee.Synchronization.Instructions;
 
 using Business = Coffee.Business;
 using Coffee.Data;

@@ -8,7 +8,7 @@ namespace Coffee.Services
     {
         protected override ConfigurationData Process(ServiceRequestInfo<string> info)
         {
-            return TypedCache<ConfigurationData>.Get(ConfigurationData.Create(
+            return TypedCache<ConfigurationData>.Get<ConfigurationData>(ConfigurationData.Create(
                 0, 0, GlobalSettings.DefaultCurrencyFormat, false, true, false, 0, WorkingDays.None, GlobalSettings.BeginOfTime, GlobalSettings.BeginOfTime, 0,
                 GlobalSettings.NumberFormat.NumberDecimalSeparator, GlobalSettings.NumberFormat.NumberGroupSeparator, 3,
                 0x11B, string.Empty, string.Empty, (PrintOptions)31743,

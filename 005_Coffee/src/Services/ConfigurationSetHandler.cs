@@ -10,7 +10,7 @@ namespace Coffee.Services
 		protected override bool Process(ServiceRequestInfo<ConfigurationData> info)
 		{
 			// Stores the new configuration and saves it at once so it survives a restart.
-			TypedCache<ConfigurationData>.Set(info.Data);
+			TypedCache<ConfigurationData>.Set<ConfigurationData>(info.Data);
 
 			Cache<string, ConfigurationData>.Save(true);
 

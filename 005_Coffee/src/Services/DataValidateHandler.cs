@@ -258,7 +258,7 @@ namespace Coffee.Services
                             // still applied.
                             try
                             {
-                                string global = Path.Combine(GlobalSettings.DataDirectory, "templates");
+                                string global = Path.Combine(Coffee.Common.GlobalSettings.DataDirectory, "templates");
 
                                 if (!Directory.Exists(global))
                                     Directory.CreateDirectory(global);

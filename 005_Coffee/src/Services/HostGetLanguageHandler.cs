@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using ProtoBuf;
-using Coffee.Cache;
 using Coffee.Business;
 using Coffee.Data;
 using Coffee.Common;

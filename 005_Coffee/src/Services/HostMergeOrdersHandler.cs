@@ -7,7 +7,6 @@ using Coffee.Data;
 using Coffee.Networking;
 using Coffee.Synchronization;
 using Shark.Components;
-using Shark.Logging;
 using Shark.Networking;
 
 namespace Coffee.Services

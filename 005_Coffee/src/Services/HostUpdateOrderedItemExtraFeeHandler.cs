@@ -5,7 +5,6 @@ using Coffee.Data;
 using Coffee.Networking;
 using Coffee.Synchronization;
 using Shark.Components;
-using Shark.Core;
 using System;
 using System.Collections.Generic;
 using System.Linq;

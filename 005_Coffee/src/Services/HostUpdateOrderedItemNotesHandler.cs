@@ -179,7 +179,7 @@ namespace Coffee.Services
                             {
                                 NoteData note = Cache<ulong, NoteData>.Get(storedIDs[i], null);
 
-                                if (note != null && note.LastUpdate < olderTime)
+                                if ((object)note != null && note.LastUpdate < olderTime)
                                 {
                                     olderID = storedIDs[i];
                                     olderTime = note.LastUpdate;

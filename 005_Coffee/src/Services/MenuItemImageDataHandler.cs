@@ -3,8 +3,6 @@ using Shark;
 using Shark.Networking;
 using Shark.Common;
 using Shark.Components;
-using Shark.Automations;
-using Coffee.Cache;
 using Coffee.Business;
 using Coffee.Data;
 using Coffee.Networking;

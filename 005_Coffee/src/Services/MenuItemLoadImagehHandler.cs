@@ -1,7 +1,6 @@
 using Coffee.Business;
 using Coffee.Common;
 using Shark.Common;
-using Shark.Exceptions;
 using Shark.Networking;
 using Shark.Components;
 using System;

@@ -4,7 +4,6 @@ using Coffee.Data;
 using Coffee.Networking;
 using Coffee.Synchronization;
 using Shark.Components;
-using Shark.Synchronization;
 using System;
 
 namespace Coffee.Services

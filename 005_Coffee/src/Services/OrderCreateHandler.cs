@@ -1,4 +1,5 @@
 using Coffee.Business;
+using Coffee.Common;
 using Coffee.Data;
 using Coffee.Networking;
 using Shark.Components;

@@ -3,7 +3,6 @@ using Coffee.Common;
 using Coffee.Data;
 using Coffee.Networking;
 using Shark.Components;
-using Shark.Logging;
 
 namespace Coffee.Services
 {

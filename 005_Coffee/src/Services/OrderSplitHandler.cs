@@ -5,8 +5,6 @@ using Coffee.Common;
 using Coffee.Data;
 using Shark.Components;
 using Coffee.Networking;
-using Shark.Exceptions;
-using Shark.Synchronization;
 using Coffee.Synchronization;
 
 namespace Coffee.Services

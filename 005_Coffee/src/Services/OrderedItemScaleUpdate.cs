@@ -7,7 +7,6 @@ using Coffee.Synchronization;
 using Coffee.Networking;
 using Shark.Networking;
 using Shark.Components;
-using Shark.Synchronization;
 
 namespace Coffee.Services
 {

@@ -3,7 +3,6 @@ using Coffee.Business;
 using Coffee.Common;
 using Coffee.Data;
 using Shark.Components;
-using Shark.Logging;
 
 namespace Coffee.Services
 {

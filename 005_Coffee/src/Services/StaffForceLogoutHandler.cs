@@ -6,7 +6,6 @@ using Coffee.Business;
 using Coffee.Synchronization;
 using Coffee.Networking;
 using Shark.Components;
-using Shark.Synchronization;
 
 namespace Coffee.Services
 {
