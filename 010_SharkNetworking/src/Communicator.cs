@@ -98,6 +98,11 @@ namespace Shark.Networking
         }
 
         /// <summary>
+        /// The local address to listen on; any address unless set before the instance starts.
+        /// </summary>
+        public static IPAddress ListenAddress { get; set; }
+
+        /// <summary>
         /// Run listerner.
         /// </summary>
         private static TcpListener listener = null;
@@ -108,6 +113,7 @@ namespace Shark.Networking
         static Communicator()
         {
             ConnectionTimeout = 10000;
+            ListenAddress = IPAddress.Any;
         }
 
         /// <summary>
@@ -162,7 +168,7 @@ namespace Shark.Networking
             try
             {
                 Log<Communicator>.Information("Instance start listening on port " + port);
-                listener = new TcpListener(IPAddress.Any, port);
+                listener = new TcpListener(ListenAddress, port);
                 listener.Start();
                 
                 lock (Instances)
@@ -232,7 +238,7 @@ namespace Shark.Networking
         /// </summary>
         public static new bool IsRunning
         {
-            get { return ((SingleThreadedWorker) Singleton).IsRunning && listener != null; }
+            get { return Singleton != null && ((SingleThreadedWorker) Singleton).IsRunning && listener != null; }
         }
 
         /// <summary>

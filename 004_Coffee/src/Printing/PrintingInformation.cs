@@ -20,22 +20,22 @@ namespace Coffee.Printing
             get { return Environment.OSVersion.Platform == PlatformID.Win32NT || Environment.OSVersion.Platform == PlatformID.Win32Windows; }
         }
 		/// <summary>
-		/// An array of PrinterInformation objects representing all of the system's printers.
+		/// An array of LocalPrinter objects representing all of the system's printers.
 		/// This system returns an empty array if printing is not supported for the current operating system.
 		/// </summary>
-		public static PrinterInformation[] InstalledPrinters
+		public static LocalPrinter[] InstalledPrinters
 		{
 			get
 			{
                 if (!CanPerformPrintingOperation)
-                    return new PrinterInformation[0];
-                // The printer list comes from a local service on port 2802, not from the OS
+                    return new LocalPrinter[0];
+                // The printer list comes from this device's own local service, not from the OS
                 // directly.
-                var res = Communicator.Request<PrinterInformation[]>(new IPEndPoint(IPAddress.Loopback, 2802), "System.ListPrinters", "", null);
+                var res = Communicator.Request<LocalPrinter[]>(new IPEndPoint(IPAddress.Loopback, Communicator.Port), "System.ListPrinters", "", null);
                 // A null reply is turned into an empty array so callers never receive null.
                 if (res != null)
                     return res;
-                return new PrinterInformation[0];
+                return new LocalPrinter[0];
 			}
 		}
 	}

@@ -14,14 +14,14 @@ namespace Coffee.Networking
     public sealed class Server
     {
         /// <summary>
-        /// Address of the central server.
+        /// Address of the central server; a setting.
         /// </summary>
-        public const string ServerDomain = "203.0.113.10";
+        public static string ServerDomain = "203.0.113.10";
 
         /// <summary>
-        /// Port of the central server.
+        /// Port of the central server; a setting.
         /// </summary>
-        public const int ServerPort = 2802;
+        public static int ServerPort = 2802;
 
         private static object Locker = new object();
         private static string SlaveSession = null;

@@ -250,7 +250,7 @@ namespace Coffee.Services
                         }
 
                         // BillHeader
-                        var heaserBitmap = Server.Request<string, byte[]>("Host.GetBillHeader", null);
+                        var heaserBitmap = Communicator.Request<byte[]>(Client.HostAddress, "Host.GetBillHeader", null, null);
 
                         if (heaserBitmap != null)
                         {

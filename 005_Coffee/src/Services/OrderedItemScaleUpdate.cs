@@ -27,8 +27,8 @@ namespace Coffee.Services
     {
         protected override decimal Process(Business.Staff staff, Int32 client, String data)
         {
-            // The scale is read from a local service on loopback port 2802 of the host machine.
-            return Communicator.Request<Decimal>(new IPEndPoint(IPAddress.Loopback, 2802), "System.Scale", "");
+            // The scale is read from the local service of the host machine's own communicator.
+            return Communicator.Request<Decimal>(new IPEndPoint(IPAddress.Loopback, Communicator.Port), "System.Scale", "");
         }
     }
 }

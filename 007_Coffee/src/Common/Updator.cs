@@ -64,13 +64,19 @@ namespace Coffee.Common
             set;
         }
 
-        private static int UpdateProviderListeningPort
+        /// <summary>
+        /// First port tried for the update provider (ports up to 2809 are tried in turn); a setting.
+        /// </summary>
+        public static int UpdateProviderListeningPort
         {
             get;
             set;
         }
 
-        private static IPAddress UpdateProviderListeningIP
+        /// <summary>
+        /// Address of the update provider; a setting.
+        /// </summary>
+        public static IPAddress UpdateProviderListeningIP
         {
             get;
             set;
