@@ -15,9 +15,9 @@ namespace Coffee.Printing
         /// </summary>
         public static bool CanPerformPrintingOperation
         {
-            // Only Windows platforms are treated as able to print; elsewhere all printing calls
+            // Windows and Unix (through CUPS on Mono) can print; elsewhere all printing calls
             // short-circuit.
-            get { return Environment.OSVersion.Platform == PlatformID.Win32NT || Environment.OSVersion.Platform == PlatformID.Win32Windows; }
+            get { return Environment.OSVersion.Platform == PlatformID.Win32NT || Environment.OSVersion.Platform == PlatformID.Win32Windows || Environment.OSVersion.Platform == PlatformID.Unix; }
         }
 		/// <summary>
 		/// An array of LocalPrinter objects representing all of the system's printers.

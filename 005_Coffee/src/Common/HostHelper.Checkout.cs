@@ -173,7 +173,7 @@ namespace Coffee.Common {
           // accumulated. Here the extra fee also acts on fees and not only on the base price.
           all[fixedList[j].Name].FixedValue += fixedList[j].FixedValue + extraFee;
         }
-        ret = ret + extraFee + fixedList + (new AppliedFee() + items[i].ExtraFee + items[i].Discount).FixedValue;
+        ret = ret + fixedList + extraFee + (new AppliedFee() + items[i].ExtraFee + items[i].Discount).FixedValue;
 
         // The non-fixed fees are worked out on the price that already includes fixed fees and
         // extra fee, so they compound on top of them.

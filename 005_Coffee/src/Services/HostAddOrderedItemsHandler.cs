@@ -84,7 +84,7 @@ namespace Coffee.Services
 		internal static Price CreateItems(OrderData order, OrderingItem[] items, Staff staff, DateTime time, List<OrderedItemData> itemList, List<OrderedItemLog> itemLogs, List<string> usedNoteTexts)
 		{
 			var added = new Price();
-			var extraDiscountFees = HostHelper.GetApplyingFeesAt(time.AddHours(Configuration.Data.TimeZoneOffset), FeeTypes.Order); //order fees, will apply to new item
+			var extraDiscountFees = HostHelper.GetApplyingFeesAt(time.AddHours(Configuration.Data.TimeZoneOffset), FeeTypes.Item); //item fees, will apply to new item
 
 			//add items to lists
 			for (var a = 0; a < items.Length; a++)

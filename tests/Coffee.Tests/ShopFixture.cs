@@ -1,0 +1,71 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Threading;
+using Coffee.Business;
+using Xunit;
+
+namespace Coffee.Tests
+{
+    /// <summary>
+    /// Starts the central server stand-in, and runs this process as the shop's host device: the
+    /// shop logged in with the stand-in's account, the seeded data arrived.
+    /// </summary>
+    public class ShopFixture : IDisposable
+    {
+        public const string User = "shop", Password = "coffee";
+        public readonly int ServerPort = TestDevice.FreePort(), BroadcastPort = TestDevice.FreePort();
+        public readonly string ServerFolder = TestDevice.NewFolder("server");
+        public bool WrongPasswordRefused;
+        Process server;
+
+        public ShopFixture()
+        {
+            TestDevice.PointAtThisMachine(TestDevice.NewFolder("host"), ServerPort, BroadcastPort);
+            StartServer();
+            Assert.True(Shop.Initialise(), "shop initialise");
+            WrongPasswordRefused = !Shop.ServerLogin(User, "wrong");
+            Assert.True(Shop.ServerLogin(User, Password), "shop login");
+            Wait(() => Shop.DisplayState == ShopDisplayStates.StaffLogin && Configuration.ShopID != 0, "staff login and configuration");
+        }
+
+        public void StartServer()
+        {
+            server = Process.Start(new ProcessStartInfo("mono", string.Join(" ", Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "CoffeeServer.exe"),
+                ServerPort, "\"" + ServerFolder + "\"", Shark.Networking.Communicator.Port))
+            { UseShellExecute = false, RedirectStandardInput = true, RedirectStandardOutput = true });
+            server.StandardOutput.ReadLine();
+        }
+
+        public void StopServer()
+        {
+            server.StandardInput.Close();
+            server.WaitForExit();
+        }
+
+        public static Table Table(string name) { return Array.Find(Coffee.Business.Table.All, t => t.Name == name); }
+
+        public static MenuItem Item(string name) { return Array.Find(MenuItem.All, m => m.Name == name); }
+
+        public static Staff Staff(string name) { return Array.Find(Coffee.Business.Staff.All, s => s.Name == name); }
+
+        public static void Wait(Func<bool> condition, string what, int seconds = 30)
+        {
+            var until = DateTime.UtcNow.AddSeconds(seconds);
+            while (!condition())
+            {
+                Assert.True(DateTime.UtcNow < until, "timed out waiting for " + what);
+                Thread.Sleep(200);
+            }
+        }
+
+        public void Dispose()
+        {
+            Shop.Stop();
+            StopServer();
+        }
+    }
+
+    [CollectionDefinition("Shop")]
+    public class ShopCollection : ICollectionFixture<ShopFixture> { }
+}
