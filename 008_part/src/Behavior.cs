@@ -52,7 +52,7 @@ public class SysInfoWorker
     /// </summary>
     public static void Dank(UILabel label)
     {
-        label.text = "v:" + Coffee.Data.Operator.SAppVersionName;
+        label.text = "v:" + Operator.SAppVersionName;
         if (!labels.Contains(label)) { labels.Add(label); }
         SA_Singleton<AndroidNativeUtility>.instance.LoadNetworkInfo();
         AndroidNativeUtility.ActionNetworkInfoLoaded += HandleActionNetworkInfoLoaded;
@@ -90,7 +90,7 @@ public class SysInfoWorker
             // Double quotes are stripped from the SSID before it is shown.
             if (!string.IsNullOrEmpty(SSID)) { labels[i].text += "wifi:" + SSID.Replace("\"", string.Empty) + "\n"; }
             if (!string.IsNullOrEmpty(IP)) { labels[i].text += "ip:" + IP + "\n"; }
-            labels[i].text += "v:" + Coffee.Data.Operator.SAppVersionName;
+            labels[i].text += "v:" + Operator.SAppVersionName;
         }
     }
 }

@@ -85,7 +85,7 @@ public class GO_Bar : GraphicalObject
         {
             if ((Int64)allPGs[i].ID == curPrintGroupID)
             {
-                adapter.curPrintGroupID = allPGs[i].ID;
+                adapter.curPrintGroupID = (long)allPGs[i].ID;
                 go_PrintGroups.curPrintGroup = allPGs[i];
                 Staff.ViewPrintingGroup(allPGs[i]);
                 break;
@@ -107,7 +107,7 @@ public class GO_Bar : GraphicalObject
 
 		if (gPrintingGroup != null)
 		{
-            adapter.curPrintGroupID = gPrintingGroup.ID;
+            adapter.curPrintGroupID = (long)gPrintingGroup.ID;
             Staff.ViewPrintingGroup(gPrintingGroup);
             PlayerPrefs.SetString(Staff.CurrentStaff.ID.ToString(), adapter.curPrintGroupID.ToString());
          }

@@ -3,7 +3,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using Shark;
-using shark.MyUtils;
 using Coffee.Business;
 using Coffee.Data;
 
@@ -579,7 +578,7 @@ public class GO_TableOrder : GraphicalObject { public const float TimeToBackToTa
 	}
 	
 	public void AddItem(MenuItem gMenuItem, decimal weight,
-					Vector3 posOrg, int sizeOrg, bool delay)
+					Vector3 posOrg, int sizeOrg, bool delay = true)
 	{
 		if(!MCheck.Permission (StaffPermissions.AddOrderedItems)) return;
 		if(delay){
@@ -770,6 +769,25 @@ public class GO_TableOrder : GraphicalObject { public const float TimeToBackToTa
 			locked = !locked;
 			layoutL.UpdateVisual_LockOrder ();
 		}
+	}
+
+	bool frozen, transWasActive, contentWasActive;
+	/// <summary>
+	/// Freezes the panel under an overlay such as the staff picker: its transition group and
+	/// content are set to visible or not, and UnFreze puts back what they were before the first
+	/// Freze. The idle timer restarts on UnFreze, so the order does not close the moment the
+	/// overlay goes.
+	/// </summary>
+	public void Freze(bool visible){
+		if(Trans == null) return;
+		if(!frozen){ frozen = true; transWasActive = Trans.GrTransObj.activeSelf; contentWasActive = ContentGr.activeSelf; }
+		Trans.GrTransObj.SetActive(visible); ContentGr.SetActive(visible);
+	}
+	public void UnFreze(){
+		if(!frozen) return;
+		frozen = false;
+		Trans.GrTransObj.SetActive(transWasActive); ContentGr.SetActive(contentWasActive);
+		if(TimeToBackToTableView > 0) ExtendTimeToBackToTableView();
 	}
 
 	public void CallNumber(){

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Localization = I2.Loc.Localize;
 using Coffee.Business;
 using Coffee.Data;
 
@@ -617,7 +616,7 @@ public class KBInput : MonoBehaviour
     /// 37, input 5 gives 50, 100, 500, since 50 already covers the bill. Returns an empty array
     /// when source is zero or negative.
     /// </summary>
-    public static float[] SuggestCash(float source, float input)
+    public static float[] SuggestCash(float source, float input = 0)
     {
         if (source <= 0) return new float[0];
         // With nothing typed, offers the first suggestion for leading digits 1, 2 and 5 so the row

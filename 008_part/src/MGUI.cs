@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using Coffee.Business;
 using Coffee.Data;
 using Coffee.Common;
-using Coffee.Updator;
 
 public class MGUI : MonoBehaviour
 {

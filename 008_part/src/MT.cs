@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using Time = UnityEngine.Time;
 using Shark.Common;
 using Coffee.Business;
 using Coffee.Data;
@@ -343,7 +344,7 @@ public class MT
     /// <summary>
     /// For example {a,b,c} gives "a _ b _ c", with no trailing separator.
     /// </summary>
-    public static string List(object[] arr)
+    public static string List(params object[] arr)
     {
         string cp = string.Empty;
         for (int n = 0; n < arr.Length; n++)
@@ -510,6 +511,11 @@ public class MT
         Vector3 v3 = new Vector3(org.x, org.y, org.z);
         return v3;
     }
+
+    /// <summary>
+    /// Copies the vector into an out target, such as a tween's from field.
+    /// </summary>
+    public static void VecCopy(Vector3 org, out Vector3 target) { target = org; }
 
     /// <summary>
     /// A fee of zero or more shows in blue with a leading "+"; a negative fee shows in red. Both

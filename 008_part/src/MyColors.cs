@@ -33,7 +33,7 @@ public class MC
     public static Color Purple;
     public static Color Red;
 
-    public static Color mJalmezaOrange(float brightStep)
+    public static Color mJalmezaOrange(float brightStep = 0)
     {
 		// Each step adds 0.1 to every channel without clamping; a step of 2 on red 0.9 gives 1.1.
 		return new Color(JalmezaOrange.r + 0.1f * brightStep, 
@@ -41,13 +41,13 @@ public class MC
                          JalmezaOrange.b + 0.1f * brightStep, 1);
     }
 
-    public static Color mCyan(float brightStep)
+    public static Color mCyan(float brightStep = 0)
     {
 		return new Color(Cyan.r + 0.1f * brightStep, 
                          Cyan.g + 0.1f * brightStep, 
                          Cyan.b + 0.1f * brightStep, 1);
     }
-    public static Color mGreen(float brightStep)
+    public static Color mGreen(float brightStep = 0)
     {
         return new Color(Green.r + 0.1f * brightStep,
                          Green.g + 0.1f * brightStep,

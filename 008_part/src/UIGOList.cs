@@ -595,7 +595,7 @@ public class GO_CheckOut : GraphicalObject
 	
 	protected override void OnDoneWaitTransition()
 	{
-		if (vState == ViewState.Showing)
+		if (vState == ViewState.Shown)
 		{
 			// Once the checkout screen is fully shown, it closes by itself after 40 seconds of
 			// real time, unless the cash box was touched.

@@ -23,8 +23,7 @@ namespace Coffee.Tests
         public JobTests(ShopFixture shop)
         {
             this.shop = shop;
-            if (Coffee.Business.Staff.CurrentStaff == null)
-                Assert.Equal(LoginResultStates.Succeed, Staff("Mai Anh").Login("1111"));
+            LoginManager();
         }
 
         [Fact]
@@ -50,9 +49,9 @@ namespace Coffee.Tests
         [Fact]
         public void StaffLogsInWithThePinAndOut()
         {
-            var staff = Staff("Đức");
+            var staff = Staff("Bảo");
             Assert.Equal(LoginResultStates.PasswordNotCorrect, staff.Login("9999"));
-            Assert.Equal(LoginResultStates.Succeed, staff.Login("2222"));
+            Assert.Equal(LoginResultStates.Succeed, staff.Login("3333"));
             Assert.Equal(staff.ID, Coffee.Business.Staff.CurrentStaff.ID);
             Assert.True(staff.Logout());
             Assert.Null(Coffee.Business.Staff.CurrentStaff);

@@ -29,6 +29,15 @@ namespace Coffee.Tests
             Wait(() => Shop.DisplayState == ShopDisplayStates.StaffLogin && Configuration.ShopID != 0, "staff login and configuration");
         }
 
+        /// <summary>
+        /// Logs the manager in on this device, unless a staff member works on it.
+        /// </summary>
+        public static void LoginManager()
+        {
+            if (Coffee.Business.Staff.CurrentStaff == null)
+                Assert.Equal(Coffee.Data.LoginResultStates.Succeed, Staff("Mai Anh").Login("1111"));
+        }
+
         public void StartServer()
         {
             server = Process.Start(new ProcessStartInfo("mono", string.Join(" ", Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "CoffeeServer.exe"),

@@ -10,5 +10,19 @@ namespace Coffee.Business
         StaffLogin,
         Waiting,
         Workspace,
+        // Set by the client (008) before the first poll, so any state counts as a change.
+        None = 5,
+        // Names the client (008) uses for the declared states.
+        ShopNotLoggedIn = ShopLogin,
+        NotLoggedIn = ShopLogin,
+        LoginRequired = ShopLogin,
+        Disconnected = ShopLogin,
+        WaitingStaffLogin = StaffLogin,
+        Loading = Waiting,
+        Busy = Waiting,
+        Information = Toasting,
+        DevMode = Toasting,
+        Authenticated = Workspace,
+        KickedOut = Workspace,
     }
 }

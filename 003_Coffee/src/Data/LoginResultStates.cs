@@ -23,5 +23,6 @@ namespace Coffee.Data
         PasswordNotCorrect = PasswordError,
         UseAnother = AllocationError,
         Fail = RequestFailed,
+        WrongPIN = PasswordError,
     }
 }

@@ -38,5 +38,9 @@ namespace Coffee.Data
         Cancelled = Canceled,
         Completed = Canceled,
         CASHIERED = Finished,
+        // Names the client (008) uses.
+        IsCancelled = Canceled,
+        Deleted = Canceled,
+        IsConfirmedByMSR = Finished,
     }
 }

@@ -40,5 +40,21 @@ namespace Coffee.Data
         AcceptOnlineOrderViaPad = Online,
         CanEditOnlineOrderItems = Online,
         Staff = OrderTaker | Runner | Bartender | Cashier | Manager | Security | Online,
+        // Task names the client (008) uses.
+        WaiterOperations = OrderTaker,
+        CreateTable = OrderTaker,
+        CreateOrder = OrderTaker,
+        AddOrderedItems = OrderTaker,
+        ViewOrder = OrderTaker | Runner,
+        ProcessOrder = Bartender,
+        EditOrderForSelf = Bartender,
+        CheckOut = Cashier,
+        ManageOrders = Manager,
+        EditOrderForAll = Manager,
+        RoomDesign = Manager,
+        ViewOrderMinus = Manager,
+        DeleteInTrash = Manager,
+        Back__Manage_Floor_Plan = Manager,
+        ManageOnlineOrders = Online,
     }
 }

@@ -172,6 +172,8 @@ namespace Coffee.Networking
                     return false;
 
                 Clients[clientID] = new ClientInfo { EndPoint = endPoint, LastSeen = DateTime.UtcNow };
+                // The new client learns what data there is from the next announcement.
+                HasDataChanges = true;
                 Log<Host>.Information("Client " + clientID + " joined from " + endPoint);
                 return true;
             }

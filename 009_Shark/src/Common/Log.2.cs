@@ -15,6 +15,7 @@ namespace Shark.Common
         Error = 1,
         Warning = 2,
         Information = 3,
+        Info = Information,
     }
     public delegate void OnLoggedHandler(Type creator, LogTypes type, string message);
 }
