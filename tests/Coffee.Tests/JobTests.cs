@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using Coffee.Business;
 using Coffee.Data;
@@ -95,6 +96,136 @@ namespace Coffee.Tests
             Assert.Equal(order.CheckoutPrice.Value, Order.GetEstimatedCheckoutPrice(order, Unchanged(order), new OrderingItem[0]).Value);
             Assert.Equal(order.CheckoutPrice.Value, order.TotalPrice.Value + order.Fees.Sum(f => f.FixedValue.Value));
             Assert.True(table.Unlock());
+        }
+
+        [Fact]
+        public void TheBarMarksItemsProcessingAndServedAndRecordsTheGroupAStaffViews()
+        {
+            var table = Table("T4");
+            Assert.True(table.Lock());
+            Assert.True(table.AddItems(new[] { Item("Espresso").ToOrderingItem(null, null, 1, null), Item("Bánh mì").ToOrderingItem(null, null, 1, null) }));
+            var items = table.Order.Items;
+            Assert.True(OrderedItem.MarkAsProcessing(items));
+            Assert.True(items.All(i => i.IsProccessing));
+            Assert.True(OrderedItem.MarkAsServed(items[0]));
+            Assert.True((OrderedItem.TryGetState(items[0].ID) & OrderedItemStates.Served) != 0);
+            Assert.False(items[1].IsServed);
+
+            var bar = PrintingGroup.All.Single(g => g.Name == "Bar");
+            Assert.True(Coffee.Business.Staff.ViewPrintingGroup(bar));
+            Assert.True(Coffee.Networking.Host.HasWorkingBartenderViewing(bar));
+            Assert.False(Coffee.Networking.Host.HasWorkingBartenderViewing(null));
+            Assert.True(Checkout(table, false));
+        }
+
+        [Fact]
+        public void OrdersMoveMergeAndSplitBetweenTables()
+        {
+            PlaceOrder(Table("T1"), "Espresso");
+            PlaceOrder(Table("T2"), "Bánh mì");
+            var first = Table("T1").Order;
+            Assert.True(Table("T1").MoveOrderTo(Table("T5")));
+            Settle();
+            Assert.Null(Table("T1").Order);
+            Assert.Equal(first.ID, Table("T5").Order.ID);
+
+            Assert.True(Table("T2").MergeOrderTo(Table("T5")));
+            Settle();
+            Assert.Null(Table("T2").Order);
+            Assert.Equal(2, Table("T5").Order.Items.Length);
+            Assert.Equal(45000, Table("T5").Order.TotalPrice.Value);
+
+            var banhMi = Table("T5").Order.Items.Where(i => i.Name == "Bánh mì").ToArray();
+            Assert.True(Table("T5").SplitOrderTo(Table("T2"), banhMi));
+            Settle();
+            Assert.Equal("Bánh mì", Table("T2").Order.Items.Single().Name);
+            Assert.Equal(25000, Table("T5").Order.TotalPrice.Value);
+            Assert.True(Checkout(Table("T2"), false) && Checkout(Table("T5"), false));
+        }
+
+        [Fact]
+        public void CheckoutFreesTheTableKeepsTheOrderForTheDayAndCountsForTheStaff()
+        {
+            var manager = Coffee.Business.Staff.CurrentStaff;
+            var before = FinishedOrder.Count(Shop.Now.Date);
+            PlaceOrder(Table("T6"), "Espresso");
+            var price = Table("T6").Order.CheckoutPrice.Value;
+            Assert.True(Checkout(Table("T6"), true));
+            Assert.Null(Table("T6").Order);
+
+            Assert.Contains(Shop.Now.Date, FinishedOrder.AllDays);
+            Assert.Equal(before + 1, FinishedOrder.Count(Shop.Now.Date));
+            var finished = FinishedOrder.Get(Shop.Now.Date, 100, 0);
+            Assert.Contains(finished, f => f.Order.CheckoutPrice.Value == price);
+            Assert.True(finished[0].Reprint());
+            // The staff's takings are the checked-out orders the staff closed that day.
+            var takings = FinishedOrder.Get(Shop.Now.Date, 100, 0).Where(f => f.Order.LastStaffID == manager.ID).Sum(f => f.Order.CheckoutPrice.Value);
+            Wait(() => manager.TodayGrossAmount.Value == takings, "the staff's gross amount");
+            Assert.Equal(takings, manager.GetGrossAmount(Shop.Now.Date, Shop.Now.Date.AddDays(1)).Value);
+
+            PlaceOrder(Table("T6"), "Bánh mì");
+            Assert.True(Table("T6").Order.Cancel());
+            Settle();
+            Assert.Null(Table("T6").Order);
+        }
+
+        [Fact]
+        public void OnlineOrdersArriveOnTableZeroAndAreAcceptedDeliveredOrCancelled()
+        {
+            Wait(() => Order.AllWaitingAndAccepted.Length == 2, "the online orders");
+            var lan = Order.AllWaitingAndAccepted.Single(o => o.DeliveryContactName == "Lan");
+            var minh = Order.AllWaitingAndAccepted.Single(o => o.DeliveryContactName == "Minh");
+            Assert.Equal(0UL, lan.TableID);
+            Assert.Equal(2, lan.Items.Length);
+            Assert.Equal("0901234567", lan.DeliveryContactNumber);
+            Assert.True(lan.Accept(), "accept");
+            Assert.True(lan.IsAccepted, "accepted");
+            Assert.True(lan.Delivery(), "delivery");
+            Assert.Contains(Order.AllDelivering, o => o.ID == lan.ID);
+            Assert.True(minh.Cancel(), "cancel");
+            Assert.DoesNotContain(Order.AllWaitingAndAccepted, o => o.ID == minh.ID);
+        }
+
+        [Fact]
+        public void ConfigurationCurrenciesNotesAndImages()
+        {
+            var data = Configuration.Data;
+            Configuration.Data = ConfigurationData.Create(data.ShopID, data.DefaultCurrencyID, data.DefaultCurrencyFormat, data.HideIncomeMode, data.AllowFreeExtraAndDiscount,
+                data.UseBartenderMode, data.CancelablePeriod, data.WorkingDays, data.OpenTime, data.CloseTime, data.TimeZoneOffset, data.NumberDecimalSeparator,
+                data.NumberGroupSeparator, data.NumberGroupSize, data.DefaultPaperWidth, "Coffee Corner 2", data.ShopAddress, data.PrintOptions, data.LanguageName,
+                data.BillFooter, data.MenuBackgroundColor, data.CreationTime, data.LastUpdate);
+            Assert.Equal("Coffee Corner 2", Configuration.Data.ShopName);
+            Configuration.Data = data;
+
+            var usd = Currency.All.Single(c => c.Name == "USD");
+            Assert.Equal(25000m, (Price.Create(1, usd) ^ Configuration.DefaultCurrency).Value);
+            Assert.Equal("Ít Đường", Note.Search("it duong").Single().Text);
+
+            Wait(() => Item("Espresso").ImageData != null && Staff("Mai Anh").ImageData != null, "the images");
+            Assert.Equal(File.ReadAllBytes(Path.Combine(shop.ServerFolder, "images", "menu-item-2.png")), Item("Espresso").ImageData);
+        }
+
+        static void PlaceOrder(Table table, string item)
+        {
+            Assert.True(table.Lock());
+            Assert.True(table.AddItems(new[] { Item(item).ToOrderingItem(null, null, 1, null) }));
+            Assert.True(table.Unlock());
+        }
+
+        static bool Checkout(Table table, bool print)
+        {
+            // Checkout locks the table itself and unlocks it when done.
+            var done = table.Order.Checkout(print);
+            Settle();
+            return done;
+        }
+
+        /// <summary>
+        /// Waits for the unlocks that an operation leaves running in the background.
+        /// </summary>
+        static void Settle()
+        {
+            Wait(() => Coffee.Business.Table.All.All(t => !t.IsLockedByCurrentClient), "the tables to be unlocked");
         }
     }
 }

@@ -32,7 +32,8 @@ namespace Coffee.Tests
         public void Dispose()
         {
             process.StandardInput.WriteLine("quit");
-            process.WaitForExit();
+            if (!process.WaitForExit(20000))
+                process.Kill();
         }
     }
 

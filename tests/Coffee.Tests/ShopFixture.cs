@@ -22,6 +22,10 @@ namespace Coffee.Tests
         public ShopFixture()
         {
             TestDevice.PointAtThisMachine(TestDevice.NewFolder("host"), ServerPort, BroadcastPort);
+            // Blank pictures of a menu item and a staff member, served by the stand-in.
+            using (var picture = new System.Drawing.Bitmap(8, 8))
+                foreach (var name in new[] { "menu-item-2.png", "staff-1.png" })
+                    picture.Save(Path.Combine(Directory.CreateDirectory(Path.Combine(ServerFolder, "images")).FullName, name));
             StartServer();
             Assert.True(Shop.Initialise(), "shop initialise");
             WrongPasswordRefused = !Shop.ServerLogin(User, "wrong");

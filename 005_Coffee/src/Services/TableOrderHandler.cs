@@ -11,8 +11,8 @@ using Coffee.Business;
 namespace Coffee.Services
 {
 	/// <summary>
-	/// Returns the ID of the first cached available order on the table that is neither printed nor
-	/// prebilled, or 0 when none.
+	/// Returns the ID of the first cached available order on the table that is not prebilled, or 0
+	/// when none.
 	/// </summary>
 	public class TableOrderHandler : ServiceHandler<Table, UInt64>
 	{
@@ -28,7 +28,7 @@ namespace Coffee.Services
 			{
 				// Cache order decides which order wins when several match.
 				if (allOrderData[i].TableID == info.Data.ID && DataHelper<OrderData>.Available (allOrderData[i]) &&
-					(allOrderData[i].State & (OrderStates.Printed | OrderStates.Prebilled)) == 0)
+					(allOrderData[i].State & OrderStates.Prebilled) == 0)
 						return allOrderData [i].ID;
 			}
 
