@@ -175,7 +175,9 @@ namespace CoffeeServer
 
         private static T[] Newer<T>(Dictionary<ulong, T> records, KeyValuePair<DataTypes, DateTime> asked, ShopData result) where T : ITimeBasedData
         {
-            result.ExistingRecords[asked.Key] = records.Keys.ToArray();
+            // An empty list does not survive the wire (it reads back as none), so it is left out.
+            if (records.Count > 0)
+                result.ExistingRecords[asked.Key] = records.Keys.ToArray();
             return records.Values.Where(r => r.LastUpdate > asked.Value).ToArray();
         }
     }

@@ -202,7 +202,7 @@ namespace Coffee.Tests
             Assert.Equal("Ít Đường", Note.Search("it duong").Single().Text);
 
             Wait(() => Item("Espresso").ImageData != null && Staff("Mai Anh").ImageData != null, "the images");
-            Assert.Equal(File.ReadAllBytes(Path.Combine(shop.ServerFolder, "images", "menu-item-2.png")), Item("Espresso").ImageData);
+            Assert.Equal(File.ReadAllBytes(Path.Combine(shop.Server.Folder, "images", "menu-item-2.png")), Item("Espresso").ImageData);
         }
 
         static void PlaceOrder(Table table, string item)

@@ -1,8 +1,11 @@
 using System;
+using System.Collections.Generic;
+using System.Net;
 using System.Diagnostics;
 using System.IO;
 using Coffee.Business;
 using Coffee.Data;
+using Shark.Networking;
 using Xunit;
 using static Coffee.Tests.ShopFixture;
 
@@ -15,10 +18,10 @@ namespace Coffee.Tests
     {
         readonly Process process;
 
-        public SecondDevice(int serverPort, int broadcastPort)
+        public SecondDevice(int serverPort, int broadcastPort, string folder = null)
         {
             process = Process.Start(new ProcessStartInfo("mono", string.Join(" ", Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Device.exe"),
-                "\"" + TestDevice.NewFolder("device") + "\"", serverPort, broadcastPort))
+                "\"" + (folder ?? TestDevice.NewFolder("device")) + "\"", serverPort, broadcastPort))
             { UseShellExecute = false, RedirectStandardInput = true, RedirectStandardOutput = true });
             Assert.Equal("True", process.StandardOutput.ReadLine());
         }
@@ -71,6 +74,49 @@ namespace Coffee.Tests
             Wait(() => Table("T2").Locker == null, "the stale lock to be freed");
             Assert.True(Table("T2").Lock());
             Assert.True(Table("T2").Unlock());
+        }
+
+        [Fact]
+        public void AHostsChangesReachTheCentralServerAndOutliveItsRestartAndTheShopLogsOutWithItsPassword()
+        {
+            using (var server = new CentralServer())
+            {
+                server.Start(TestDevice.FreePort());
+                var folder = TestDevice.NewFolder("host");
+                var broadcastPort = TestDevice.FreePort();
+                using (var host = new SecondDevice(server.Port, broadcastPort, folder))
+                {
+                    Assert.Equal("True", host.Send("shop-login " + User + " " + Password));
+                    Assert.StartsWith(ShopDisplayStates.StaffLogin.ToString(), host.Send("wait StaffLogin"));
+                    Assert.Equal(LoginResultStates.Succeed.ToString(), host.Send("login Đức 2222"));
+                    Assert.Equal("True", host.Send("order T1 Espresso"));
+                    Wait(() => OpenOrders(server.Port) == 1, "the order at the central server");
+                }
+                using (var host = new SecondDevice(server.Port, broadcastPort, folder))
+                {
+                    Assert.StartsWith(ShopDisplayStates.StaffLogin.ToString(), host.Send("wait StaffLogin"));
+                    Assert.Equal("1", host.Send("items T1"));
+                    Assert.Equal("False", host.Send("shop-logout wrong"));
+                    Assert.Equal("True", host.Send("shop-logout " + Password));
+                    Assert.StartsWith(ShopDisplayStates.ShopLogin.ToString(), host.Send("wait ShopLogin"));
+                }
+                Assert.Equal(1, OpenOrders(server.Port));
+            }
+        }
+
+        /// <summary>
+        /// The open orders the central server stand-in holds, asked as the shop.
+        /// </summary>
+        static int OpenOrders(int serverPort)
+        {
+            var server = new IPEndPoint(IPAddress.Loopback, serverPort);
+            var login = Communicator.Request<ResponseData<LoginResultData>>(server, "Coffee.Login",
+                new RequestData<LoginData>(null, CredentialTypes.Shop, LoginData.Create(User, Password, CredentialTypes.Shop)), null);
+            var data = Communicator.Request<ResponseData<ShopData>>(server, "Coffee.RequestData_2_5_1004",
+                new RequestData<Dictionary<DataTypes, DateTime>>(login.Data.CredentialID, CredentialTypes.Shop, new Dictionary<DataTypes, DateTime> { { DataTypes.Orders, DateTime.MinValue } }), null);
+            // Empty lists read back as none.
+            var existing = data.Data.ExistingRecords;
+            return existing != null && existing.ContainsKey(DataTypes.Orders) ? existing[DataTypes.Orders].Length : 0;
         }
     }
 }

@@ -14,19 +14,18 @@ namespace Coffee.Tests
     public class ShopFixture : IDisposable
     {
         public const string User = "shop", Password = "coffee";
-        public readonly int ServerPort = TestDevice.FreePort(), BroadcastPort = TestDevice.FreePort();
-        public readonly string ServerFolder = TestDevice.NewFolder("server");
+        public readonly int BroadcastPort = TestDevice.FreePort();
+        public readonly CentralServer Server = new CentralServer();
         public bool WrongPasswordRefused;
-        Process server;
 
         public ShopFixture()
         {
-            TestDevice.PointAtThisMachine(TestDevice.NewFolder("host"), ServerPort, BroadcastPort);
+            TestDevice.PointAtThisMachine(TestDevice.NewFolder("host"), Server.Port, BroadcastPort);
             // Blank pictures of a menu item and a staff member, served by the stand-in.
             using (var picture = new System.Drawing.Bitmap(8, 8))
                 foreach (var name in new[] { "menu-item-2.png", "staff-1.png" })
-                    picture.Save(Path.Combine(Directory.CreateDirectory(Path.Combine(ServerFolder, "images")).FullName, name));
-            StartServer();
+                    picture.Save(Path.Combine(Directory.CreateDirectory(Path.Combine(Server.Folder, "images")).FullName, name));
+            Server.Start(Shark.Networking.Communicator.Port);
             Assert.True(Shop.Initialise(), "shop initialise");
             WrongPasswordRefused = !Shop.ServerLogin(User, "wrong");
             Assert.True(Shop.ServerLogin(User, Password), "shop login");
@@ -40,20 +39,6 @@ namespace Coffee.Tests
         {
             if (Coffee.Business.Staff.CurrentStaff == null)
                 Assert.Equal(Coffee.Data.LoginResultStates.Succeed, Staff("Mai Anh").Login("1111"));
-        }
-
-        public void StartServer()
-        {
-            server = Process.Start(new ProcessStartInfo("mono", string.Join(" ", Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "CoffeeServer.exe"),
-                ServerPort, "\"" + ServerFolder + "\"", Shark.Networking.Communicator.Port))
-            { UseShellExecute = false, RedirectStandardInput = true, RedirectStandardOutput = true });
-            server.StandardOutput.ReadLine();
-        }
-
-        public void StopServer()
-        {
-            server.StandardInput.Close();
-            server.WaitForExit();
         }
 
         public static Table Table(string name) { return Array.Find(Coffee.Business.Table.All, t => t.Name == name); }
@@ -75,7 +60,31 @@ namespace Coffee.Tests
         public void Dispose()
         {
             Shop.Stop();
-            StopServer();
+            Server.Dispose();
+        }
+    }
+
+    /// <summary>
+    /// The central server stand-in, in a process of its own on 127.0.0.1.
+    /// </summary>
+    public class CentralServer : IDisposable
+    {
+        public readonly int Port = TestDevice.FreePort();
+        public readonly string Folder = TestDevice.NewFolder("server");
+        Process process;
+
+        public void Start(int shopPort)
+        {
+            process = Process.Start(new ProcessStartInfo("mono", string.Join(" ", Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "CoffeeServer.exe"),
+                Port, "\"" + Folder + "\"", shopPort))
+            { UseShellExecute = false, RedirectStandardInput = true, RedirectStandardOutput = true });
+            process.StandardOutput.ReadLine();
+        }
+
+        public void Dispose()
+        {
+            process.StandardInput.Close();
+            process.WaitForExit();
         }
     }
 
