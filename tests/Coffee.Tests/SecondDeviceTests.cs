@@ -18,11 +18,18 @@ namespace Coffee.Tests
     {
         readonly Process process;
 
-        public SecondDevice(int serverPort, int broadcastPort, string folder = null)
+        public SecondDevice(int serverPort, int broadcastPort, string folder = null, string preload = null)
         {
-            process = Process.Start(new ProcessStartInfo("mono", string.Join(" ", Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Device.exe"),
-                "\"" + (folder ?? TestDevice.NewFolder("device")) + "\"", serverPort, broadcastPort))
-            { UseShellExecute = false, RedirectStandardInput = true, RedirectStandardOutput = true });
+            folder = folder ?? TestDevice.NewFolder("device");
+            var start = new ProcessStartInfo("mono", string.Join(" ", Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Device.exe"), "\"" + folder + "\"", serverPort, broadcastPort))
+            { UseShellExecute = false, RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true };
+            if (preload != null)
+                start.EnvironmentVariables["LD_PRELOAD"] = preload;
+            process = Process.Start(start);
+            // What the device reports on failure is kept beside its data.
+            var errors = Path.Combine(folder, "errors.txt");
+            process.ErrorDataReceived += (sender, line) => { lock (process) File.AppendAllText(errors, line.Data + Environment.NewLine); };
+            process.BeginErrorReadLine();
             Assert.Equal("True", process.StandardOutput.ReadLine());
         }
 

@@ -41,6 +41,7 @@ namespace Coffee.Tests
                 case "login": return Staff.All.First(s => s.Name == args[0]).Login(args[1]);
                 case "lock": return Table(args[0]).Lock();
                 case "order": return Table(args[0]).Lock() && Table(args[0]).AddItems(new[] { MenuItem.All.First(m => m.Name == args[1]).ToOrderingItem(null, null, 1, null) });
+                case "scale": return OrderedItem.DoScale();
                 case "items": return Table(args[0]).Order == null ? 0 : Table(args[0]).Order.Items.Length;
                 default: return "unknown command";
             }
