@@ -30,6 +30,7 @@ public class HostForTesting : MonoBehaviour {
 			Shark.Common.GlobalSettings.ModuleDirectory = Operator.WorkPath;
 			Shark.Common.GlobalSettings.DataDirectory = Operator.WorkPath;	
 			print("Initializing");	
+			Shop.InitialiseASync(ShopInitCBk);
 		}
 	}
 

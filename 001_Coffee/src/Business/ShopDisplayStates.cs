@@ -18,11 +18,11 @@ namespace Coffee.Business
         LoginRequired = ShopLogin,
         Disconnected = ShopLogin,
         WaitingStaffLogin = StaffLogin,
+        Authenticated = StaffLogin,
         Loading = Waiting,
         Busy = Waiting,
         Information = Toasting,
         DevMode = Toasting,
-        Authenticated = Workspace,
         KickedOut = Workspace,
     }
 }
