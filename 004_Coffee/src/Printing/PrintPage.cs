@@ -24,9 +24,12 @@ namespace Coffee.Printing
                 return false;
             try
             {
-                if (printerName != null)
-                    document.PrinterSettings.PrinterName = printerName;
-                document.Print();
+                lock (Printing)
+                {
+                    if (printerName != null)
+                        document.PrinterSettings.PrinterName = printerName;
+                    document.Print();
+                }
             }
             catch (InvalidPrinterException)
             {
@@ -126,7 +129,18 @@ namespace Coffee.Printing
         #endregion
 
         #region Private Properties
-        private PrintDocument document = new PrintDocument();
+        /// <summary>
+        /// Pages are made and printed one at a time: on Mono the printer list that a new document
+        /// loads, and the print queue, are not safe for several threads at once.
+        /// </summary>
+        private static readonly object Printing = new object();
+        private PrintDocument document = NewDocument();
+
+        private static PrintDocument NewDocument()
+        {
+            lock (Printing)
+                return new PrintDocument();
+        }
         #endregion
     }
 }
