@@ -72,6 +72,9 @@ namespace Coffee.Tests
         public void OrderingCreatesTheOrderAddsAndCancelsItemsAndTheTotalsAgree()
         {
             var table = Table("T1");
+            // The host creates an order only for the client that holds the table's lock.
+            Assert.False(table.AddItems(new[] { Item("Espresso").ToOrderingItem(null, null, 2, "No ice") }));
+            Assert.Null(table.Order);
             Assert.True(table.Lock());
             Assert.True(table.AddItems(new[] { Item("Espresso").ToOrderingItem(null, null, 2, "No ice") }));
             var order = table.Order;
@@ -203,6 +206,21 @@ namespace Coffee.Tests
 
             Wait(() => Item("Espresso").ImageData != null && Staff("Mai Anh").ImageData != null, "the images");
             Assert.Equal(File.ReadAllBytes(Path.Combine(shop.Server.Folder, "images", "menu-item-2.png")), Item("Espresso").ImageData);
+        }
+
+        [Fact]
+        public void TheHostBindsAStaffToOneClientUntilThatClientLeaves()
+        {
+            var bartender = Staff("Bảo");
+            Assert.True(Coffee.Networking.Host.AddClient(9001, new System.Net.IPEndPoint(System.Net.IPAddress.Loopback, 9001)));
+            Assert.True(Coffee.Networking.Host.AddClient(9002, new System.Net.IPEndPoint(System.Net.IPAddress.Loopback, 9002)));
+            Assert.True(Coffee.Networking.Host.SetCredential(9001, bartender));
+            Assert.False(Coffee.Networking.Host.SetCredential(9002, bartender));
+            Assert.Equal(9001, Coffee.Networking.Host.GetClientID(bartender));
+            Assert.True(Coffee.Networking.Host.RemoveClient(9001));
+            Assert.True(Coffee.Networking.Host.SetCredential(9002, bartender));
+            Assert.True(Coffee.Networking.Host.RemoveClient(9002));
+            Assert.Equal(0, Coffee.Networking.Host.GetClientID(bartender));
         }
 
         static void PlaceOrder(Table table, string item)
