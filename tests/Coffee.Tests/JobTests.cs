@@ -98,6 +98,9 @@ namespace Coffee.Tests
             Assert.Equal("Birthday", order.NoteText);
             Assert.Equal(order.CheckoutPrice.Value, Order.GetEstimatedCheckoutPrice(order, Unchanged(order), new OrderingItem[0]).Value);
             Assert.Equal(order.CheckoutPrice.Value, order.TotalPrice.Value + order.Fees.Sum(f => f.FixedValue.Value));
+            // The order editor's estimate of the order's extra fee and discount.
+            var discount = order.Discount;
+            Assert.Equal(order.CheckoutPrice.Value, new ExtraEstimation(order).GetCheckoutPrice(ref discount, order.ExtraFee).Value);
             Assert.True(table.Unlock());
         }
 

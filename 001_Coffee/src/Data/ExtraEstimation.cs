@@ -72,13 +72,13 @@ namespace Coffee.Data
 
                 // Each item adds its price, its collected fees, its extra fee and its discount to
                 // the running total.
-                totalWithFees += (order.Items[i].Price
+                totalWithFees += (order.Items[i].Scale * order.Items[i].Price
                                   + after
                                   + (order.Items[i].ExtraFee + order.Items[i].Discount)
                                   + before);
             }
 
-            var orderFee = order.Fees;
+            var orderFee = ((OrderData)order).Fees;
             // A null Fees array on the order means no order-level extras.
             if (orderFee != null)
             {
