@@ -468,6 +468,10 @@ namespace Shark.Networking
                 Log<Communicator>.Error("[connect] Could not open connection");
                 session.Close();
             }
+            catch (ObjectDisposedException)
+            {
+                // The request gave up on this connection and closed it before the connect ended.
+            }
         }
 
         /// <summary>
