@@ -28,8 +28,21 @@ namespace Coffee.Tests
             return Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "coffee-" + name + "-" + Guid.NewGuid().ToString("N"))).FullName;
         }
 
+        /// <summary>
+        /// Waits until no other process has this one's name: one still ending (the test host of
+        /// another test project) would make this device a client-only one.
+        /// </summary>
+        public static void WaitAlone()
+        {
+            var name = System.Diagnostics.Process.GetCurrentProcess().ProcessName;
+            for (int i = 0; i < 300 && System.Diagnostics.Process.GetProcessesByName(name).Length > 1; i++)
+                System.Threading.Thread.Sleep(200);
+        }
+
         public static void PointAtThisMachine(string dataFolder, int serverPort, int broadcastPort)
         {
+            WaitAlone();
+
             Shark.Common.GlobalSettings.DataDirectory = dataFolder;
             Communicator.ListenAddress = IPAddress.Loopback;
             Communicator.Port = FreePort();

@@ -15,6 +15,7 @@ namespace Coffee.Tests
             using (var server = new CentralServer())
             {
                 server.Start(2802);
+                TestDevice.WaitAlone();
                 var until = DateTime.UtcNow.AddSeconds(60);
                 var done = false;
                 Examples.Program.Run("shop", "coffee", TestDevice.NewFolder("example"), server.Port, () =>
