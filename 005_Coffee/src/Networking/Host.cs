@@ -285,7 +285,8 @@ namespace Coffee.Networking
                 if (!Clients.TryGetValue(clientID, out client))
                     return false;
 
-                if (staff != null && GetClientID(staff) > 0 && GetClientID(staff) != clientID)
+                var bound = GetClientID(staff);
+                if (bound > 0 && bound != clientID)
                     return false;
 
                 if (client.Staff != null)
