@@ -268,6 +268,8 @@ namespace Shark.Networking
         private void OnRequestedThread(object param)
         {
             Socket client = (Socket)param;
+            // read while the connection is sound: Mono has no remote end point once it broke
+            IPEndPoint remote = client.RemoteEndPoint as IPEndPoint;
             NetworkStream stream;
             
             try
@@ -276,7 +278,7 @@ namespace Shark.Networking
             }
             catch (IOException)
             {
-                Log<Communicator>.Error("[" + ((client.RemoteEndPoint as IPEndPoint).Address) + "] [response] Connection error");
+                Log<Communicator>.Error("[" + remote.Address + "] [response] Connection error");
                 client.Close();
                 return;                
             }
@@ -347,7 +349,7 @@ namespace Shark.Networking
                                 }
                                 catch (SerializationException e)
                                 {
-                                    Log<Communicator>.Error("[" + (client.RemoteEndPoint as IPEndPoint).Address + "] [response] Malformed request data (SRV:[" + service.HandlerType.AssemblyQualifiedName + "])\n" + e);
+                                    Log<Communicator>.Error("[" + remote.Address + "] [response] Malformed request data (SRV:[" + service.HandlerType.AssemblyQualifiedName + "])\n" + e);
                                     status = CommunicationResults.MalformedRequestData;
                                 }
                         
@@ -362,31 +364,31 @@ namespace Shark.Networking
                                     Type requestInfoType = typeof(NetworkServiceRequestInfo<>).MakeGenericType(service.DataType);
 
                                     ConstructorInfo ci = requestInfoType.GetConstructor(new Type[] {typeof (IPEndPoint), service.DataType});
-                                    ServiceRequestInfo serviceRequestInfo = (ServiceRequestInfo) ci.Invoke(new[] {client.RemoteEndPoint as IPEndPoint, obj});
+                                    ServiceRequestInfo serviceRequestInfo = (ServiceRequestInfo) ci.Invoke(new[] {remote, obj});
 
                                     result = service.Process(serviceRequestInfo);
                                     status = CommunicationResults.OK;
                                 }
                                 catch (InvalidServiceDataException invalidServiceDataException)
                                 {
-                                    Log<Communicator>.Error("[" + (client.RemoteEndPoint as IPEndPoint).Address + "] [response] Malformed " + invalidServiceDataException.DataType + " (SRV:[" + service.HandlerType.AssemblyQualifiedName + "])");
+                                    Log<Communicator>.Error("[" + remote.Address + "] [response] Malformed " + invalidServiceDataException.DataType + " (SRV:[" + service.HandlerType.AssemblyQualifiedName + "])");
                                     status = (invalidServiceDataException.DataType == ServiceDataTypes.Request) ? CommunicationResults.MalformedRequestData : CommunicationResults.MalformedResponseData;
                                 }
                                 catch (NotProcessedServiceException notProcessedServiceException)
                                 {
-                                    Log<Communicator>.Error("[" + (client.RemoteEndPoint as IPEndPoint).Address + "] [response] Service refused to process request with reason: " + notProcessedServiceException.Message + " (SRV:[" + service.HandlerType.AssemblyQualifiedName + "])");
+                                    Log<Communicator>.Error("[" + remote.Address + "] [response] Service refused to process request with reason: " + notProcessedServiceException.Message + " (SRV:[" + service.HandlerType.AssemblyQualifiedName + "])");
                                     status = CommunicationResults.NotProcessed;
                                 }
                                 catch (ServiceException serviceException)
                                 {
-                                    Log<Communicator>.Error("[" + (client.RemoteEndPoint as IPEndPoint).Address + "] [response] Error detected while service processing requested data (" + serviceException.InnerException.GetType().FullName + ") (SRV:[" + service.HandlerType.AssemblyQualifiedName + "] REQ:[" + ((obj == null) ? "null" : obj.GetType().AssemblyQualifiedName) + "])");
+                                    Log<Communicator>.Error("[" + remote.Address + "] [response] Error detected while service processing requested data (" + serviceException.InnerException.GetType().FullName + ") (SRV:[" + service.HandlerType.AssemblyQualifiedName + "] REQ:[" + ((obj == null) ? "null" : obj.GetType().AssemblyQualifiedName) + "])");
                                     status = CommunicationResults.ServiceProcessingError;
                                 }
                             }
                         }
                         else
                         {
-                            Log<Communicator>.Error("[" + (client.RemoteEndPoint as IPEndPoint).Address + "] [response] Unrecognized service or service is not a network service (SID:" + id + ")");
+                            Log<Communicator>.Error("[" + remote.Address + "] [response] Unrecognized service or service is not a network service (SID:" + id + ")");
                             status = CommunicationResults.UnrecognizedService;
                         }
                         
@@ -403,7 +405,7 @@ namespace Shark.Networking
                 }
                 catch (SerializationException e)
                 {
-                    Log<Communicator>.Error("[" + (client.RemoteEndPoint as IPEndPoint).Address + "] [response] Could not serialize response data\n" + e);
+                    Log<Communicator>.Error("[" + remote.Address + "] [response] Could not serialize response data\n" + e);
                     status = CommunicationResults.ResponseIsNotTransportable;
                 }
                 BinaryWriter writer = new BinaryWriter(stream);
@@ -424,12 +426,12 @@ namespace Shark.Networking
             catch (IOException)
             {
                 keepalive = false;
-                Log<Communicator>.Error("[" + ((client.RemoteEndPoint as IPEndPoint).Address) + "] [response] Connection error");
+                Log<Communicator>.Error("[" + remote.Address + "] [response] Connection error");
             }
             catch (SocketException)
             {
                 keepalive = false;
-                Log<Communicator>.Error("[" + ((client.RemoteEndPoint as IPEndPoint).Address) + "] [response] Connection error");
+                Log<Communicator>.Error("[" + remote.Address + "] [response] Connection error");
             }
             
             serialized.Close();
