@@ -37,13 +37,25 @@ namespace Coffee.Tests
             Assert.True(table.Lock());
             Assert.True(table.AddItems(new[] { Item("Espresso").ToOrderingItem(null, null, 1, null) }));
             var before = printed();
+            string total = table.Order.CheckoutPrice;
             Assert.True(table.Order.Checkout(true));
             Wait(() => printed() > before, "the bill to be printed");
+            // the page holds the bill's rows, not only its title
+            Func<string> bill = () => PdfText(Directory.GetFiles(pages, "*.pdf").OrderBy(File.GetLastWriteTimeUtc).Last());
+            Wait(() => bill().Contains("Espresso") && bill().Contains(total), "the bill to show its item and total: " + bill());
 
             before = printed();
             File.WriteAllLines(Path.Combine(Directory.CreateDirectory(Path.Combine(shop.Server.Folder, "printing")).FullName, "1.txt"), new[] { "Notice", "Staff meeting at 9" });
             Wait(() => printed() > before, "the queued page to be printed", 60);
             Wait(() => Coffee.Business.Table.All.All(t => !t.IsLockedByCurrentClient), "the tables to be unlocked");
+        }
+
+        static string PdfText(string file)
+        {
+            var pdftotext = Process.Start(new ProcessStartInfo("pdftotext", "-layout \"" + file + "\" -") { UseShellExecute = false, RedirectStandardOutput = true });
+            var text = pdftotext.StandardOutput.ReadToEnd();
+            pdftotext.WaitForExit();
+            return text;
         }
 
         [Fact]

@@ -92,7 +92,7 @@ namespace Coffee.Printing
         /// </summary>
 		public List<IPrintPageFragment> Fragments { get; private set; }
         /// <summary>
-        /// The width of the page to print (in points)
+        /// The width of the page to print (in hundredths of an inch; in pixels when saved)
         /// </summary>
         public float Width { get; set; }
         #endregion
@@ -119,10 +119,13 @@ namespace Coffee.Printing
         private void document_PrintPage(object sender, PrintPageEventArgs e)
         {
             float pageHeight = 0;
+            // Width is in hundredths of an inch, the printer's Display unit; drawn in points, the
+            // same layout prints whole on Mono, which mixes the two units in Display.
+            e.Graphics.PageUnit = GraphicsUnit.Point;
             for (int i = 0; i < Fragments.Count; i++)
             {
                 // Everything goes on one printed page; HasMorePages is never set.
-                pageHeight += Fragments[i].Draw(e.Graphics, pageHeight, Width);
+                pageHeight += Fragments[i].Draw(e.Graphics, pageHeight, Width * 72 / 100);
             }
             e.Graphics.Save();
         }
