@@ -80,6 +80,8 @@ public class GO_TableOrder : GraphicalObject { public const float TimeToBackToTa
 	{
 		MGUI.UIState = GUIState.ViewOrder;
 		layoutL.iconArrow.SetActive (false);
+		// A freeze that no overlay undid (the kicked-out hiding) ends when an order opens.
+		frozen = false;
 				
 		ContentGr.SetActive (true);
 		adapter.BindData ();
@@ -775,8 +777,8 @@ public class GO_TableOrder : GraphicalObject { public const float TimeToBackToTa
 	/// <summary>
 	/// Freezes the panel under an overlay such as the staff picker: its transition group and
 	/// content are set to visible or not, and UnFreze puts back what they were before the first
-	/// Freze. The idle timer restarts on UnFreze, so the order does not close the moment the
-	/// overlay goes.
+	/// Freze since the order opened. The idle timer restarts on UnFreze, so the order does not
+	/// close the moment the overlay goes.
 	/// </summary>
 	public void Freze(bool visible){
 		if(Trans == null) return;

@@ -12,9 +12,10 @@ namespace Coffee.Business
         Workspace,
         // Set by the client (008) before the first poll, so any state counts as a change.
         None = 5,
+        // Set by the client (008) after a shop logout, so the next poll handles whatever state comes.
+        NotLoggedIn = 6,
         // Names the client (008) uses for the declared states.
         ShopNotLoggedIn = ShopLogin,
-        NotLoggedIn = ShopLogin,
         LoginRequired = ShopLogin,
         Disconnected = ShopLogin,
         WaitingStaffLogin = StaffLogin,
