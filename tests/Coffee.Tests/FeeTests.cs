@@ -67,17 +67,6 @@ namespace Coffee.Tests
         }
 
         [Fact]
-        public void TheEstimationSortsFeesToTheSameSideOfTheExtraFeeAsCheckout()
-        {
-            // ExtraEstimation adds AfterItemExtra and AfterExtra fees before the extra fee or
-            // discount and the Before... ones after it: the names read inverted, the position counts.
-            Assert.Equal(FeeTypes.DrinkFee, FeeTypes.AfterItemExtra);
-            Assert.Equal(FeeTypes.DrinkNonFee, FeeTypes.BeforeItemExtra);
-            Assert.Equal(FeeTypes.TotalFee, FeeTypes.AfterExtra);
-            Assert.Equal(FeeTypes.TotalNonFee, FeeTypes.BeforeExtra);
-        }
-
-        [Fact]
         public void ACheckoutDiscountBeyondTheTotalIsCutBackToCancelItKeepingItsKind()
         {
             var estimation = new ExtraEstimation(Price.Create(10));

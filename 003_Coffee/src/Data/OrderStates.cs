@@ -41,10 +41,10 @@ namespace Coffee.Data
         Accepted = 0x4000,
 
         /// <summary>
-        /// Highest bit used; all the values fit in 16 bits.
+        /// Highest bit of the sixteen above; the states below take the bits over it.
         /// </summary>
         Paid = 0x8000,
-        // States added after the first release: new bits above the declared ones.
+        // States the host's split, merge and table handlers set and read: bits of their own.
         Printed = 0x10000,
         Prebilled = 0x20000,
         Billed = 0x40000,

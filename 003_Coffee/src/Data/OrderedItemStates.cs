@@ -27,7 +27,7 @@ namespace Coffee.Data
         Lost = 0x0080,
 
         Online = 0x0100,
-        // States added after the first release: new bits above the declared ones.
+        // States the host's item and print handlers set and read: bits of their own.
         BarRequested = 0x0200,
         Printed = 0x0400,
         // Other names used for the declared states.
