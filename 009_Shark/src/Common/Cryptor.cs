@@ -5,7 +5,8 @@ using System.Security.Cryptography;
 namespace Shark.Common
 {
 	/// <summary>
-	/// All hashes share one provider instance created once for the process.
+	/// All hashes share one provider instance created once for the process; one thread at a time
+	/// uses it.
 	/// </summary>
 	public static class Cryptor
 	{
@@ -27,7 +28,8 @@ namespace Shark.Common
 			{
 				// Hex without dashes in lower case, so "AB-0F" becomes "ab0f"; an empty input
 				// still gives the 32-character hash of zero bytes.
-				return System.BitConverter.ToString(md5.ComputeHash(Encoding.UTF8.GetBytes(text))).Replace("-", string.Empty).ToLowerInvariant();
+				lock (md5)
+					return System.BitConverter.ToString(md5.ComputeHash(Encoding.UTF8.GetBytes(text))).Replace("-", string.Empty).ToLowerInvariant();
 			}
 			catch (System.Security.Cryptography.CryptographicException) { }
             catch (System.ObjectDisposedException) { }
@@ -42,7 +44,8 @@ namespace Shark.Common
         {
             try
             {
-                return md5.ComputeHash(data);
+                lock (md5)
+                    return md5.ComputeHash(data);
             }
             catch (CryptographicException) { }
             // A zero-length array signals failure; a real MD5 hash is always 16 bytes.
