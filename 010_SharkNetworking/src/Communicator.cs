@@ -268,10 +268,22 @@ namespace Shark.Networking
         private void OnRequestedThread(object param)
         {
             Socket client = (Socket)param;
-            // read while the connection is sound: Mono has no remote end point once it broke
-            IPEndPoint remote = client.RemoteEndPoint as IPEndPoint;
+            IPEndPoint remote;
             NetworkStream stream;
             
+            try
+            {
+                // read while the connection is sound: Mono has no remote end point once it broke
+                remote = client.RemoteEndPoint as IPEndPoint;
+            }
+            catch (SocketException)
+            {
+                // broken before this thread started: drop it
+                Log<Communicator>.Error("[response] Connection error");
+                client.Close();
+                return;
+            }
+
             try
             {
                 stream = new NetworkStream(client);
