@@ -120,8 +120,9 @@ namespace CoffeeServer
 
             foreach (var o in List(seed, "onlineOrders"))
             {
-                var items = List(o, "items").Select(i => store.MenuItems[Get(i, "menuItem", 0UL)]).Zip(List(o, "items"), (menuItem, i) =>
-                    OrderedItemData.Create(0, 0, menuItem, Get(i, "quantity", 1m), 0, new AppliedFee[0], "", now)).ToArray();
+                // one item row per unit ordered: the shop counts each online-order row as quantity 1
+                var items = List(o, "items").SelectMany(i => Enumerable.Repeat(store.MenuItems[Get(i, "menuItem", 0UL)], Get(i, "quantity", 1))).Select(menuItem =>
+                    OrderedItemData.Create(0, 0, menuItem, 1, 0, new AppliedFee[0], "", now)).ToArray();
                 var total = Price.Create(0, currency);
                 foreach (var item in items)
                     total += item.Scale * item.Price;

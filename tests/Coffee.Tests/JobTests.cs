@@ -182,7 +182,7 @@ namespace Coffee.Tests
             var lan = Order.AllWaitingAndAccepted.Single(o => o.DeliveryContactName == "Lan");
             var minh = Order.AllWaitingAndAccepted.Single(o => o.DeliveryContactName == "Minh");
             Assert.Equal(0UL, lan.TableID);
-            Assert.Equal(2, lan.Items.Length);
+            Assert.Equal(3, lan.Items.Length); // one row per unit: 2 + 1
             Assert.Equal("0901234567", lan.DeliveryContactNumber);
             Assert.True(lan.Accept(), "accept");
             Assert.True(lan.IsAccepted, "accepted");
