@@ -186,22 +186,20 @@ namespace Coffee.Common
             {
                 // The source is wider than the target, so it is scaled to the target height. For
                 // example, 400x200 into 100x100 gives a 200x100 thumbnail.
-                tmp = source.GetThumbnailImage(
+                tmp = new Bitmap(
+                    source,
                     (height * source.Width) / source.Height,
-                    height,
-                    null,
-                    IntPtr.Zero
+                    height
                 );
             }
             else
             {
                 // The source is narrower than the target or has the same ratio, so it is scaled to
                 // the target width and the height overflows.
-                tmp = source.GetThumbnailImage(
+                tmp = new Bitmap(
+                    source,
                     width,
-                    (width * source.Height) / source.Width,
-                    null,
-                    IntPtr.Zero
+                    (width * source.Height) / source.Width
                 );
             }
             Bitmap result = new Bitmap(width, height);
