@@ -160,7 +160,7 @@ namespace Coffee.Data
             else if (end == ThousandReplacer)
                 price.Value = decimal.Parse(text, GlobalSettings.NumberFormat) * 1000;
             else
-                price.Value = decimal.Parse(text + end);
+                price.Value = decimal.Parse(text + end, GlobalSettings.NumberFormat);
             price.Currency = currency;
             return price;
         }
