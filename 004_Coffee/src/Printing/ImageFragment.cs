@@ -45,7 +45,7 @@ namespace Coffee.Printing {
         return 0;
       }
       if (image != null) {
-        g.DrawImage(image, new RectangleF(0, 0, pageWidth, image.Height * pageWidth / image.Width));
+        g.DrawImage(image, new RectangleF(0, offset, pageWidth, image.Height * pageWidth / image.Width));
         float height = image.Height * pageWidth / image.Width;
         image.Dispose();
         return height;
