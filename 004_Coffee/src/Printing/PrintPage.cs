@@ -60,8 +60,11 @@ namespace Coffee.Printing
             }
             bitmap.Dispose();
             // Width and height are rounded to whole pixels; a zero total height makes this
-            // constructor throw.
-            bitmap = new Bitmap((int)Math.Round(Width), (int)Math.Round(pageHeight));
+            // constructor throw, so such a page is reported as not saved.
+            int pixelWidth = (int)Math.Round(Width), pixelHeight = (int)Math.Round(pageHeight);
+            if (pixelWidth <= 0 || pixelHeight <= 0)
+                return false;
+            bitmap = new Bitmap(pixelWidth, pixelHeight);
             g = Graphics.FromImage(bitmap);
             g.FillRectangle(new SolidBrush(Color.White), 0, 0, Width, pageHeight);
             pageHeight = 0;
