@@ -175,19 +175,23 @@ namespace Coffee.Printing
 							// The overflow is split evenly among shrinkable columns; any column
 							// pushed below its header width is clamped and its deficit counted
 							// again.
-							widths[i] -= (totalWidth - tableWidth) / numWrappable;
+							float share = (totalWidth - tableWidth) / numWrappable;
+							widths[i] -= share;
 							if (widths[i] < minWidths[i])
 							{
-								totalWidth -= minWidths[i] - widths[i];
+								totalWidth -= widths[i] + share - minWidths[i];
 								numWrappable--;
 								widths[i] = minWidths[i];
 								// When no shrinkable column remains the table stays wider than
 								// requested.
 								if (numWrappable == 0)
 									break;
-								// Restarting at zero then incrementing skips column 0 on the
-								// rescan.
-								i = 0;
+								// Earlier shrinks are undone and the rescan starts again at
+								// column 0.
+								for (int j = 0; j < i; j++)
+									if ((CanWrap(j) || CanEllipsis(j)) && widths[j] > minWidths[j])
+										widths[j] += share;
+								i = -1;
 							}
 						}
 					}
@@ -270,15 +274,19 @@ namespace Coffee.Printing
 					{
 						if (widths[i] > minWidths[i])
 						{
-							widths[i] -= (totalWidth - tableWidth) / numWrappable;
+							float share = (totalWidth - tableWidth) / numWrappable;
+							widths[i] -= share;
 							if (widths[i] < minWidths[i])
 							{
-								totalWidth -= minWidths[i] - widths[i];
+								totalWidth -= widths[i] + share - minWidths[i];
 								numWrappable--;
 								widths[i] = minWidths[i];
 								if (numWrappable == 0)
 									break;
-								i = 0;
+								for (int j = 0; j < i; j++)
+									if ((CanWrap(j) || CanEllipsis(j)) && widths[j] > minWidths[j])
+										widths[j] += share;
+								i = -1;
 							}
 						}
 					}
