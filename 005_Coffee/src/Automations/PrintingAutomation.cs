@@ -144,6 +144,8 @@ namespace Coffee.Automations
 
 									Shop.Alert(Language.Get("alert-back-printing", ""));
 								}
+								else
+									break;
 							}
 						}
 					}
