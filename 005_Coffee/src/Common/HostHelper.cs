@@ -158,9 +158,9 @@ namespace Coffee.Common {
         metadataFragment.SetColumns(new string[] { "", "" });
         metadataFragment.SetWraps(new bool[] { false, true });
         // The note holds the customer details one per line: name, telephone, address, reservation
-        // and distance, in that order. A note with fewer than five lines throws
-        // IndexOutOfRangeException, which the catch below does not handle.
-        var note = order.NoteText.Split(new string[] { "\n" }, StringSplitOptions.None);
+        // and distance, in that order. Missing lines, or a missing note, print as empty values.
+        var note = (order.NoteText ?? "").Split(new string[] { "\n" }, StringSplitOptions.None);
+        note = note.Concat(Enumerable.Repeat("", 5)).ToArray();
 
         metadataFragment.AddRow(Language.Get("print-label-name"), note[0]);
         metadataFragment.AddRow(Language.Get("print-label-telephone"), note[1]);
