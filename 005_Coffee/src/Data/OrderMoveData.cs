@@ -30,7 +30,7 @@ namespace Coffee.Data
         /// A move onto the same table is rejected only when the source table is offline. Otherwise
         /// the order must match the one on the source table, and the target must be free.
         /// </summary>
-        public bool IsValid => !From.IsOnline && From.ID == To.ID ? false : (
+        public bool IsValid => From != null && To != null && !From.IsOnline && From.ID == To.ID ? false : (
             Order != null && Order.Available &&
             From != null && From.ID > 0 && From.Available &&
             To != null && To.ID > 0 && To.Available && To.Order == null &&
