@@ -40,10 +40,13 @@ namespace Coffee.Networking
           // بروزکردن آدرس آی پی و شماره پورت کلاینت طبق ای.پی ارسالی و پورت دریافت شده
           var address = new IPEndPoint(sender.Address, port);
 
-          Host.UpdateClient(id, address);
-
           // دریافت اطلاعات اعتبارسنجی
           var staff = Host.GetCredential(id);
+
+          if (staff == null)
+            return null;
+
+          Host.UpdateClient(id, address);
 
           // به روز کردن ضربان قلب
           Host.RenewCredential(staff);
