@@ -58,9 +58,10 @@ namespace Coffee.Services
 			result.Tables			= Check<TableData>(DataTypes.Table, data, ref existing);
 			result.TableGroups		= Check<TableGroupData>(DataTypes.TableGroup, data, ref existing);
 			result.MenuItems		= Check<MenuItemData>(DataTypes.MenuItem, data, ref existing);
-			// The menu item ID list is replaced with the helper's own list instead of the cache
-			// values gathered above.
-			existing[DataTypes.MenuItem]	= DataHelper<MenuItemData>.Existing;
+			// When menu items changed, the menu item ID list is replaced with the helper's own list
+			// instead of the cache values gathered above.
+			if (result.MenuItems != null)
+				existing[DataTypes.MenuItem]	= DataHelper<MenuItemData>.Existing;
 			result.MenuGroups		= Check<MenuGroupData>(DataTypes.MenuGroup, data, ref existing);
 			result.Orders			= Check<OrderData>(DataTypes.Order, data, ref existing);
 			result.OrderedItems		= Check<OrderedItemData>(DataTypes.OrderedItem, data, ref existing);
