@@ -139,7 +139,7 @@ namespace Coffee.Services
                 source.State |= OrderStates.Blank | OrderStates.Cancelled | OrderStates.HasChange;
                 source.State &= ~OrderStates.Open;
 
-                target.State |= OrderStates.Billed | OrderStates.HasChange;
+                target.State = (target.State | OrderStates.HasChange) & ~OrderStates.Billed;
                 target.ExtraFee = new AppliedFee();
                 target.Discount = new AppliedFee();
                 // The new total is converted into the default currency after adding both totals.
