@@ -3,6 +3,7 @@ using Shark.Networking;
 using System.IO.Ports;
 using System.Threading;
 using System.Text.RegularExpressions;
+using System.Globalization;
 
 namespace Coffee.Common
 {
@@ -34,7 +35,15 @@ namespace Coffee.Common
                         {
                             connector.Close();
                         }
-                        connector.Open();
+                        try
+                        {
+                            connector.Open();
+                        }
+                        catch (Exception)
+                        {
+                            connector.Dispose();
+                            continue;
+                        }
                     }
                     else
                     {
@@ -57,9 +66,13 @@ namespace Coffee.Common
                         if (m.Success)
                         {
                             scaleConnector = connector;
-                            return Decimal.Parse(m.Groups[1].Value.Trim(' '));
+                            return Decimal.Parse(m.Groups[1].Value.Trim(' '), CultureInfo.InvariantCulture);
                         }
                    }
+                    if (connector != scaleConnector)
+                    {
+                        connector.Close();
+                    }
                 }
             }
             catch (Exception)
