@@ -408,6 +408,11 @@ namespace Coffee.Common
                                                 if (OnDownloadProgress != null)
                                                     OnDownloadProgress();
                                             }
+                                            else
+                                            {
+                                                UpdateProvider = null;
+                                                break;
+                                            }
                                            
                                             Thread.Sleep(10);
                                         }
