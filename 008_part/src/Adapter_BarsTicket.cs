@@ -37,9 +37,8 @@ public class Adapter_BarsTicket : Adapter
 	{
 		adapter_Items.Add( new Adapter_BarsItem(orderedItem));
 		// Key is ticks since BeginOfTime plus the table ID, so items created at the same moment
-		// for the same table land on one ticket. This line reads Order before the null check
-		// below, so Order must be set here.
-		key = (orderedItem.CreationTime-GlobalSettings.BeginOfTime).Ticks + (long)orderedItem.Order.TableID;
+		// for the same table land on one ticket. A null Order counts as table 0.
+		key = (orderedItem.CreationTime-GlobalSettings.BeginOfTime).Ticks + (long)(orderedItem.Order == null ? 0 : orderedItem.Order.TableID);
 		creationTime = orderedItem.CreationTime;
 		lastUpDateTime = orderedItem.LastUpdate;
 		TableID = orderedItem.Order == null ? 0 : orderedItem.Order.TableID;
@@ -167,13 +166,13 @@ public class Adapter_BarsTicket : Adapter
 				}
 
 				note = order.NoteText;
-				if(isOnlineOrder)
+				if(isOnlineOrder && order.NoteText != null)
 				{
 					// Online notes are read as at least four newline-separated parts, with the
-					// fourth shown as a distance in km; fewer parts throw
-					// IndexOutOfRangeException.
+					// fourth shown as a distance in km; with fewer parts the note is shown as is.
 					string[] notes = order.NoteText.Split(new char[]{'\n'});
-					note = notes[0] + "\n" + notes[1] + "\n" + notes[2] + "\n(" + notes[3] + "km)";
+					if(notes.Length >= 4)
+						note = notes[0] + "\n" + notes[1] + "\n" + notes[2] + "\n(" + notes[3] + "km)";
 				}
 				
 				S.Staff staff = order.LastStaff;
