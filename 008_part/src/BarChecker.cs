@@ -127,23 +127,24 @@ public class BarChecker : MonoBehaviour {
                 Order[] os = BusinessData<Order, OrderData>.All;
                 items = new List<OrderedItem>();
                 DateTime latestTime = new DateTime();
+                DateTime previousNewest = lastNewestCreationTime;
                 for (int i = 0; i < os.Length; i++) {
                     if (!os[i].IsProcessible) {
                         continue;
                     }
                     // An item counts as new if it was created after the newest creation time seen
-                    // so far.
+                    // in the previous scan.
                     for (int j = 0; j < os[i].Items.Length; j++) {
                         DateTime iTime = os[i].Items[j].CreationTime;
-                        if (iTime > lastNewestCreationTime) {
+                        if (iTime > previousNewest) {
                             NewCount++;
                         }
                         if (iTime > latestTime) {
                             latestTime = iTime;
                         }
                     }
-                    // Updated after each processible order, so later orders in the same pass are
-                    // compared against the running newest time.
+                    // Updated after each processible order; items in this pass are compared
+                    // against the newest time from the previous scan.
                     lastNewestCreationTime = latestTime;
                     items.AddRange(os[i].Items);
                 }
