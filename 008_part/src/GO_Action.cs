@@ -164,7 +164,7 @@ public class GO_Action : GraphicalObject  {
 		// Staff who may edit only their own orders and cannot create tables are sent to the bar
 		// screen instead of the table view.
 		if (t_Staff.IsAll(StaffPermissions.EditOrderForSelf) && 
-		    		t_Staff.IsAny(StaffPermissions.EditOrderForSelf) && 
+		    		!t_Staff.IsAny(StaffPermissions.EditOrderForAll) && 
 		    !t_Staff.IsAny(StaffPermissions.CreateTable)) {
 			viewTable.Hide();
 			viewTable.loadingIndicator.SetActive(false);
