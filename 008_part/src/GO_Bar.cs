@@ -73,6 +73,7 @@ public class GO_Bar : GraphicalObject
         // group.
         if (string.IsNullOrEmpty(curPrintGroupIDStr) ||!  Int64.TryParse( curPrintGroupIDStr, out curPrintGroupID) || curPrintGroupID < 0 )
         {
+            adapter.curPrintGroupID = -1;
             go_PrintGroups.curPrintGroup = null;
             Staff.ViewPrintingGroup(null);
             return;
