@@ -85,7 +85,7 @@ public class Adapter_BarsItem : Adapter{
 		
 		if(!String.IsNullOrEmpty(orderedItem.Name)){
 			Name = orderedItem.Name;
-			IsInTrashTable = (orderedItem.Order.TableID == 0);
+			IsInTrashTable = (orderedItem.Order == null || orderedItem.Order.TableID == 0);
 			if(IsInTrashTable){
 				Name = MT.LbFormat("s", Name);
 			}
