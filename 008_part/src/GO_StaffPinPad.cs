@@ -16,7 +16,7 @@ public class GO_StaffPinPad : GraphicalObject {
    /// thread can read the result. When several pads exist, the first Update to run takes it.
    /// </summary>
    static Coffee.Data.LoginResultStates staffState;
-   static bool staffStateChanged = false;
+   static volatile bool staffStateChanged = false;
 
    protected override void OnInit() {
       this.Layout = this.layout;
@@ -73,10 +73,10 @@ public class GO_StaffPinPad : GraphicalObject {
    }
 
    void LoginASyncCallBack(Coffee.Data.LoginResultStates result) {
-      // The state is written before the flag is raised, but nothing makes this ordered across
-      // threads.
-      staffStateChanged = true;
+      // The state is written before the flag is raised, and the volatile flag keeps this ordered
+      // across threads.
       staffState = result;
+      staffStateChanged = true;
    }
 
    void Update() {
