@@ -1,5 +1,6 @@
 using System;
 using System.Text;
+using System.Globalization;
 using Coffee.Data;
 using Coffee.Business;
 using UnityEngine;
@@ -185,7 +186,7 @@ public class KBBox : MonoBehaviour {
         } else if (inputType == InputType.CheckOutCash) {
             // CheckOutCash expects strVal to be already normalized to an invariant decimal by
             // StringToDATAthenDISPLAY; decimal.Parse throws otherwise.
-            decimal d = decimal.Parse(strVal);
+            decimal d = decimal.Parse(strVal, CultureInfo.InvariantCulture);
             Price p = Price.Create(d, BusinessData<Currency, CurrencyData>.All[VALS.CurCurrencyIndex]);
             strDisp = p.ToString();
         }
@@ -358,7 +359,7 @@ public class KBBox : MonoBehaviour {
         }
 
         decimal d = 0;
-        decimal.TryParse(stringIn, out d);
+        decimal.TryParse(stringIn, NumberStyles.Number, CultureInfo.InvariantCulture, out d);
 
         if (mustBeNegative) {
             d = -Math.Abs(d);
