@@ -428,13 +428,13 @@ public class KBInput : MonoBehaviour
 		}
 		else if (curBox.inputType == InputType.AppliedFee)
 		{
-			var currency = BusinessData<Currency, CurrencyData>.All[VALS.CurCurrencyIndex];
-
 			if (curBox.usePercent && curBox.inputType == InputType.AppliedFee)
 			{
 				SuggestionsReset();
 				return;
 			}
+
+			var currency = BusinessData<Currency, CurrencyData>.All[VALS.CurCurrencyIndex];
 
 			// VND amounts get larger multipliers (1000 to 100000) than other currencies (10 to
 			// 1000). Example: typing 5 in VND suggests 5000, 50000 and 500000.
@@ -564,7 +564,7 @@ public class KBInput : MonoBehaviour
 		// Backspace is read from Input.GetKeyUp, not from the event's key code.
 		if (Input.GetKeyUp (KeyCode.Backspace)) { 
 			KeyInput (KeyType.BackSpace);
-		} else if (curEvent.keyCode == KeyCode.Return || curEvent.keyCode == KeyCode.KeypadEnter) {
+		} else if (curEvent.type == EventType.KeyDown && (curEvent.keyCode == KeyCode.Return || curEvent.keyCode == KeyCode.KeypadEnter)) {
 			
 			// Enter on the login fields submits the shop login, but only while the login panel is
 			// shown and no logout is in progress.

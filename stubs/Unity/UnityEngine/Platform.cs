@@ -167,5 +167,8 @@ namespace UnityEngine
         public bool isKey { get { return false; } }
         public char character { get { return '\0'; } }
         public KeyCode keyCode { get { return 0; } }
+        public EventType type { get { return EventType.Layout; } }
     }
+
+    public enum EventType { KeyDown, Layout }
 }
