@@ -92,7 +92,7 @@ public class Adapter_Bar : Adapter
                     if (oi.Order.TableID == 0 && oi.LastUpdate <= LastCleanTrashTicket)
                         continue;
 
-                    adapter_Items.Add(new Adapter_BarsItem(oi));
+                    AddItemIfNotKept(newItems2, oi);
                 }
             }
             else
@@ -104,7 +104,7 @@ public class Adapter_Bar : Adapter
                     // these never match it.
                     long printGroupId = (long)(orders[i].Items[j].MenuItem != null && orders[i].Items[j].MenuItem.PrintingGroup != null ? orders[i].Items[j].MenuItem.PrintingGroup.ID : ulong.MaxValue);
                     if (printGroupId == curPrintGroupID)
-                        adapter_Items.Add(new Adapter_BarsItem(orders[i].Items[j]));
+                        AddItemIfNotKept(newItems2, orders[i].Items[j]);
                 }
             }
         }
@@ -171,6 +171,13 @@ public class Adapter_Bar : Adapter
 		FindSameItemsInTickets();
 
 		TicketsNumbering ();
+    }
+
+    void AddItemIfNotKept(List<Adapter_BarsItem> kept, OrderedItem oi)
+    {
+        Adapter_BarsItem a = new Adapter_BarsItem(oi);
+        if (!kept.Exists(x => x.OIID.Equals(a.OIID)))
+            adapter_Items.Add(a);
     }
 
     static int CompareItemCreateTime(OrderedItem l, OrderedItem r)
