@@ -4,6 +4,7 @@ using UnityEngine;
 [System.Serializable]
 public class Layout_MenuItemDetail : Layout {
    internal GO_MenuItemDetail go;
+   private Texture2D loadedImg;
    public Texture2D defaultImg;
    public UITexture imgItem;
    public UILabel lbName, lbDetail;
@@ -13,7 +14,9 @@ public class Layout_MenuItemDetail : Layout {
          if (this.go.adapter.menuItem.ImageLoaded) {
             // The 64x64 size is only a placeholder, because LoadImage resizes the texture to fit
             // the decoded image. If decoding fails, the default image is shown instead.
-            Texture2D imageData = new Texture2D(64, 64, MGUI.TextureFormat, false, false);
+            if (this.loadedImg == null)
+               this.loadedImg = new Texture2D(64, 64, MGUI.TextureFormat, false, false);
+            Texture2D imageData = this.loadedImg;
             this.imgItem.mainTexture = imageData.LoadImage(this.go.adapter.menuItem.ImageData) ? imageData : this.defaultImg;
          } else
             this.imgItem.mainTexture = this.defaultImg;
