@@ -714,6 +714,9 @@ public class MGUI : MonoBehaviour
         {
             HasTouch = true;
         }
+    }
+    void Update()
+    {
         //----
         if (UnityEngine.Input.GetKeyUp(KeyCode.RightArrow))
         {
