@@ -454,12 +454,11 @@ public class MT
     }
 
     /// <summary>
-    /// Rounds to two decimals through float, for example 1.234 to 1.23. Float holds about seven
-    /// significant digits, so large amounts may lose cents.
+    /// Rounds to two decimals, for example 1.234 to 1.23. Midpoints round to the even digit.
     /// </summary>
     public static decimal ShorterDecimal(decimal value)
     {
-        return (decimal)(Mathf.Round((float)value * 100f) / 100f);
+        return Math.Round(value, 2);
     }
 
     /// <summary>
