@@ -7,13 +7,18 @@ using UnityEngine;
 public class SettingExe_BarInput : SettingExecutioner {
    public GO_Bar GoBar;
    public static BarInputMode mode = BarInputMode.None;
+   private bool previewing;
 
    protected override void OnPostInit() {
       this.GoBar.settingExeBarInput = this;
       this.ChangeInputMode(this.adapter.curValue);
    }
 
-   protected override void OnPreview() { this.ChangeInputMode(this.adapter.curValue); }
+   protected override void OnPreview() {
+      this.previewing = true;
+      this.ChangeInputMode(this.adapter.curValue);
+      this.previewing = false;
+   }
 
    protected override void OnRevertChanged() {
       if (this.changed)
@@ -50,6 +55,8 @@ public class SettingExe_BarInput : SettingExecutioner {
          this.GoBar.ForceUseTouch();
          this.adapter.curValue = 2.0F;
       }
+      // A preview is not saved, so a revert can still restore the previous mode.
+      if (this.previewing) return;
       // changed is set so ApplySetting saves the mode that was just forced.
       this.changed = true;
       this.ApplySetting();
