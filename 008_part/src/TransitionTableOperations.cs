@@ -543,8 +543,10 @@ public class TransitionTableOperations : MonoBehaviour
                 }
                 if (!addNewItem) { itemsB.Add(new SplitItem(gObj.data.refs[0])); }
                 gObj.data.refs.RemoveAt(0);
+                gObj.data.Quan--;
                 if (!all) { break; }
             }
+            if (gObj.data.Quan <= 0) { itemsA.Remove(gObj.data); }
 
             // opState is reset so that ShowDataTableA redraws instead of returning early.
             opState = TableOpState.OpeningSplit;
@@ -567,8 +569,10 @@ public class TransitionTableOperations : MonoBehaviour
                 }
                 if (!addNewItem) { itemsA.Add(new SplitItem(gObj.data.refs[0])); }
                 gObj.data.refs.RemoveAt(0);
+                gObj.data.Quan--;
                 if (!all) { break; }
             }
+            if (gObj.data.Quan <= 0) { itemsB.Remove(gObj.data); }
 
             opState = TableOpState.OpeningSplit;
             ShowDataTableB();
@@ -598,9 +602,12 @@ public class TransitionTableOperations : MonoBehaviour
         // Item IDs are taken from the tables' current orders. Only items that ended up on the
         // other side are sent; rows that were moved back cancel out.
         List<ulong> A = new List<ulong>();
-        for (int i = 0; i < draggingTable.Order.Items.Length; i++)
+        if (draggingTable.Order != null)
         {
-            A.Add(draggingTable.Order.Items[i].ID);
+            for (int i = 0; i < draggingTable.Order.Items.Length; i++)
+            {
+                A.Add(draggingTable.Order.Items[i].ID);
+            }
         }
         List<ulong> B = new List<ulong>();
         if (droppedOnTable.Order != null)
