@@ -70,7 +70,8 @@ public class ViewMenu : MCPage<MenuItem> {
 	{
 		showButtCategories = MGUI.WideScreen ? !MGUI.ShowMenuGroupsWithMenu : true;
 		buttOpenListGroup.SetActive(false);
-		topLabel.text = curRefsGroupName = Localization.Get("grMe-bt-All");
+		topLabel.text = Localization.Get("grMe-bt-All");
+		curRefsGroupName = string.Empty;
 		if(CurrentRefsGroup == null) {
 			CurrentRefsGroup  = BusinessData<MenuItem, Coffee.Data.MenuItemData>.All;
 		}
@@ -278,13 +279,14 @@ public class ViewMenu : MCPage<MenuItem> {
 			buttClearSearch.SetActive(false);
 			curSearch = string.Empty;
 			if(groupToResetTo != null) {
-				// Resetting to a group clears the list; on a locked menu OnOnBindData then
-				// rebuilds the grouped list, which needs curRefsGroupName empty.
-				CurrentRefsGroup = null;
+				// Resetting to a group shows that group's items; on a locked menu OnOnBindData
+				// rebuilds the grouped list only when curRefsGroupName is empty.
+				CurrentRefsGroup = groupToResetTo.Items;
 				topLabel.text = curRefsGroupName = groupToResetTo.Name;
 			} else {
 				CurrentRefsGroup = BusinessData<MenuItem, Coffee.Data.MenuItemData>.All;
-				topLabel.text = curRefsGroupName = Localization.Get("grMe-bt-All");
+				topLabel.text = Localization.Get("grMe-bt-All");
+				curRefsGroupName = string.Empty;
 			}
 			ResetDisplay();
 			MGUI.UICloseKeyBoard();
