@@ -933,7 +933,7 @@ public class EntityTable : MCEntity<Table>
                 dTray.ReSetTray();
                 
             }
-            else if (UICamera.hoveredObject.GetComponent<DraftTray>() != null)
+            else if (UICamera.hoveredObject != null && UICamera.hoveredObject.GetComponent<DraftTray>() != null)
             {
                 dTray.Drop(dbRef);
             }
