@@ -348,6 +348,8 @@ namespace Shark
                 if (CustomRegisteredAssemblies.Count == 0)
                     return false;
 
+                bool wasRunning = IsRunning;
+
                 for (int i = 0; i < CustomRegisteredAssemblies.Count; i++)
                 {
                     // Reading the attributes creates their instances, so SharkServiceAttribute
@@ -357,7 +359,7 @@ namespace Shark
                 CustomRegisteredAssemblies.Clear();
 
                 // Newly added automations are started only when the framework is already running.
-                if (IsRunning)
+                if (wasRunning)
                 {
 
                     // start framework automation components
