@@ -123,8 +123,15 @@ namespace Shark
             }
             catch (ServiceException err)
             {
-                // Only ServiceException reaches the callback; any other exception from Process is
-                // unhandled on this thread.
+                // A ServiceException reaches the callback as is; any other exception from Process is
+                // wrapped below.
+                if (handler != null) handler(default(T), err);
+            }
+            catch (Exception ex)
+            {
+                ServiceException err = new InvalidServiceDataException(ServiceDataTypes.ResponseData,
+                    "Service processing failed: " + ex.Message);
+                Log<Services>.Error("[Calling (ID:" + id + " Name:" + name + ")]\n" + ex);
                 if (handler != null) handler(default(T), err);
             }
         }
