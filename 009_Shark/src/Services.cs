@@ -91,8 +91,14 @@ namespace Shark
                         // The walk goes up the base types until it reaches a closed
                         // ServiceHandler<,>; the first generic argument of that type is the data
                         // type used in the lookup key.
-                        while (!(sHandlerType.IsGenericType && sHandlerType.GetGenericTypeDefinition() == typeof(Shark.Components.ServiceHandler<,>)))
+                        while (sHandlerType != null && !(sHandlerType.IsGenericType && sHandlerType.GetGenericTypeDefinition() == typeof(Shark.Components.ServiceHandler<,>)))
                             sHandlerType = sHandlerType.BaseType;
+
+                        if (sHandlerType == null)
+                        {
+                            Log<Services>.Error("[Registering] Registered type is not derived from Shark ServiceHandler [" + handler.AssemblyQualifiedName + "]");
+                            return serviceID;
+                        }
 
 
                         // new unique search keyz
