@@ -73,6 +73,11 @@ namespace Client.Tests
             var latest = tickets.Single(t => t.adapter_Items[0].OIID == 15);
             Assert.Equal(numGone, latest.number);
             Assert.Equal(BarState.Processed, latest.bState);
+
+            // A cancelled item of an order still at the bar shows once, however often it binds.
+            FakeShop.AddItem(16, 1, 400, 20, OrderedItemStates.Cancelled);
+            BindBar(bar);
+            Assert.Equal(1, BindBar(bar).adapter_Items.Count(i => i.OIID == 16));
             Object.Destroy(bar.go.gameObject);
         }
 
@@ -129,6 +134,8 @@ namespace Client.Tests
             // Nothing typed: one suggestion for each of 1, 2 and 5 as leading digit.
             Assert.Equal(new[] { 100f, 200f, 50f }, KBInput.SuggestCash(37));
             Assert.Empty(KBInput.SuggestCash(0));
+            // The bill the change is worked out from keeps every digit when rounded to cents.
+            Assert.Equal(12345678.91m, MT.ShorterDecimal(12345678.912m));
         }
 
         [Fact]
