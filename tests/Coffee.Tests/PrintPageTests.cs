@@ -8,8 +8,8 @@ using Xunit;
 namespace Coffee.Tests
 {
     /// <summary>
-    /// Guards PrintPage.Save: an image and a table stacked on one page are saved as one picture of
-    /// the page's width.
+    /// Guards the printed page: an image and a table stacked on one page are saved as one picture of
+    /// the page's width, and a table wider than the page is fitted to it.
     /// </summary>
     public class PrintPageTests
     {
@@ -40,6 +40,27 @@ namespace Coffee.Tests
             finally
             {
                 Directory.Delete(folder, true);
+            }
+        }
+
+        [Fact]
+        public void ATableWiderThanThePageShrinksItsWrappingColumnsToThePageWidth()
+        {
+            var table = new TableFragment();
+            table.SetColumns("A", "B", "C");
+            table.AddRow("Iced coffee with condensed milk, less ice and extra sugar on the side", "wwwwwwww", "ww");
+            using (var bitmap = new Bitmap(600, 300))
+            {
+                using (var g = Graphics.FromImage(bitmap))
+                {
+                    g.Clear(Color.White);
+                    table.Draw(g, 0, 100);
+                }
+                // The narrow columns stop at their headers' widths and the first takes the rest,
+                // so nothing is drawn past the 100 points asked for (a glyph may overhang a little).
+                for (int x = 110; x < bitmap.Width; x++)
+                    for (int y = 0; y < bitmap.Height; y++)
+                        Assert.True(bitmap.GetPixel(x, y).R > 128, "ink at " + x + "," + y);
             }
         }
     }
