@@ -38,7 +38,7 @@ namespace Coffee.Data
         Cancelled = Canceled,
         Completed = Canceled,
         CASHIERED = Finished,
-        // Names the client (008) uses.
+        // Names the client uses.
         IsCancelled = Canceled,
         Deleted = Canceled,
         IsConfirmedByMSR = Finished,

@@ -40,7 +40,7 @@ namespace Coffee.Data
         AcceptOnlineOrderViaPad = Online,
         CanEditOnlineOrderItems = Online,
         Staff = OrderTaker | Runner | Bartender | Cashier | Manager | Security | Online,
-        // Task names the client (008) uses.
+        // Task names the client uses.
         WaiterOperations = OrderTaker,
         CreateTable = OrderTaker,
         CreateOrder = OrderTaker,

@@ -10,11 +10,11 @@ namespace Coffee.Business
         StaffLogin,
         Waiting,
         Workspace,
-        // Set by the client (008) before the first poll, so any state counts as a change.
+        // Set by the client before the first poll, so any state counts as a change.
         None = 5,
-        // Set by the client (008) after a shop logout, so the next poll handles whatever state comes.
+        // Set by the client after a shop logout, so the next poll handles whatever state comes.
         NotLoggedIn = 6,
-        // Names the client (008) uses for the declared states.
+        // Names the client uses for the declared states.
         ShopNotLoggedIn = ShopLogin,
         LoginRequired = ShopLogin,
         Disconnected = ShopLogin,
