@@ -316,11 +316,11 @@ namespace Shark.Networking
 
                         switch (id)
                         {
-                            case 1: //ask Networking.Communicator if its the one
+                            case CommunicatorServices.IsSharkCommunicator: //ask Networking.Communicator if its the one
                                 result = CommunicatorServices.IsSharkCommunicatorHandler();
                                 status = CommunicationResults.OK;
                                 break;
-                            case 2: //ask remote host for CommunicatorServices.List
+                            case CommunicatorServices.GetSharkServiceList: //ask remote host for CommunicatorServices.List
                                 result = CommunicatorServices.GetSharkServiceListHandler();
                                 status = CommunicationResults.OK;
                                 break;
@@ -814,7 +814,7 @@ namespace Shark.Networking
                 {
                     Dictionary<string, int> services;
 
-                    if (Request(target, 2, CommunicationTypes.SharkCommunicatorService, null, out services) == CommunicationResults.OK)
+                    if (Request(target, CommunicatorServices.GetSharkServiceList, CommunicationTypes.SharkCommunicatorService, null, out services) == CommunicationResults.OK)
                     {
                         partnerServices.Clear();
 
@@ -848,7 +848,7 @@ namespace Shark.Networking
             }
 
             string md5;
-            if (Request(target, 1, CommunicationTypes.SharkCommunicatorService, null, out md5) == CommunicationResults.OK)
+            if (Request(target, CommunicatorServices.IsSharkCommunicator, CommunicationTypes.SharkCommunicatorService, null, out md5) == CommunicationResults.OK)
                 return md5 == Cryptor.ToMD5(typeof (Communicator).AssemblyQualifiedName);
 
             return false;
