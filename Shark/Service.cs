@@ -136,11 +136,11 @@ namespace Shark
             }
         }
 
-        internal Service(int id, string name, IServiceHandler service)
+        internal Service(int id, string name, IServiceHandler handler)
         {
             this.id = id;
             this.name = name;
-            this.handler = service;
+            this.handler = handler;
         }
     }
 }
