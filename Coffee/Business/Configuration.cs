@@ -12,7 +12,7 @@ namespace Coffee.Business
 	{
 		public static ConfigurationData Data
 		{
-			get { return Services.Process("Configuration.Get", new ServiceRequestInfo<string>(null), ConfigurationData.Create(0, 0, GlobalSettings.DefaultCurrencyFormat, false, true, false, 0, (WorkingDays)0, GlobalSettings.BeginOfTime, GlobalSettings.BeginOfTime, 0, GlobalSettings.NumberFormat.NumberDecimalSeparator, GlobalSettings.NumberFormat.NumberGroupSeparator, 3, 283, string.Empty, string.Empty, (PrintOptions)31743, "default", "", new Colour(0), GlobalSettings.EndOfTime, GlobalSettings.BeginOfTime)); }
+			get { return Services.Process("Configuration.Get", new ServiceRequestInfo<string>(null), ConfigurationData.Create(0, 0, GlobalSettings.DefaultCurrencyFormat, false, true, false, 0, WorkingDays.None, GlobalSettings.BeginOfTime, GlobalSettings.BeginOfTime, 0, GlobalSettings.NumberFormat.NumberDecimalSeparator, GlobalSettings.NumberFormat.NumberGroupSeparator, 3, 283, string.Empty, string.Empty, PrintOptions.All, "default", "", new Colour(0), GlobalSettings.EndOfTime, GlobalSettings.BeginOfTime)); }
 			set { Services.Process("Configuration.Set", new ServiceRequestInfo<ConfigurationData>(value), false) ; }
 		}
 

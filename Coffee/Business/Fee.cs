@@ -21,7 +21,7 @@ namespace Coffee.Business
 		
 		protected override FeeData DefaultData
 		{
-			get { return FeeData.Create(0, string.Empty, 0, 0, 0m, Price.Create(0m, Configuration.DefaultCurrency), 1, 12, 1, 31, 0, 0, (WorkingDays)0, GlobalSettings.BeginOfTime, GlobalSettings.BeginOfTime); }
+			get { return FeeData.Create(0, string.Empty, 0, 0, 0m, Price.Create(0m, Configuration.DefaultCurrency), 1, 12, 1, 31, 0, 0, WorkingDays.None, GlobalSettings.BeginOfTime, GlobalSettings.BeginOfTime); }
 		}
 
 		public string Name

@@ -11,7 +11,7 @@ namespace Coffee.Services
             return TypedCache<ConfigurationData>.Get<ConfigurationData>(ConfigurationData.Create(
                 0, 0, GlobalSettings.DefaultCurrencyFormat, false, true, false, 0, WorkingDays.None, GlobalSettings.BeginOfTime, GlobalSettings.BeginOfTime, 0,
                 GlobalSettings.NumberFormat.NumberDecimalSeparator, GlobalSettings.NumberFormat.NumberGroupSeparator, 3,
-                0x11B, string.Empty, string.Empty, (PrintOptions)31743,
+                0x11B, string.Empty, string.Empty, PrintOptions.All,
                 "default", "", new Colour(0), GlobalSettings.EndOfTime, GlobalSettings.BeginOfTime));
         }
     }
