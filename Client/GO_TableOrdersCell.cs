@@ -175,7 +175,7 @@ public class Layout_TableOrdersCell : LayoutCell {
 			string t_SDT = string.Empty;
 			lbQuan.text = lbPrice.text = t_SDT;
 			lbName.text = (go.adapter.Quan <= 0) ? MT.LbFormat("s", MT.LbColor(go.adapter.Name, Color.black)) + "\n" : go.adapter.Name + "\n";
-			t_SDT = MT.TimeSpanText(MT.CorrectTime(((BusinessData<OrderedItem, OrderedItemData>)go.adapter.orderedItems[0]).LastUpdate)) + " " + Localization.Get("by") + " " + BusinessData<Staff, StaffData>.Get(go.adapter.orderedItems[0].LastStaff.ID).Name;
+			t_SDT = MT.TimeSpanText(MT.CorrectTime(go.adapter.orderedItems[0].LastUpdate)) + " " + Localization.Get("by") + " " + BusinessData<Staff, StaffData>.Get(go.adapter.orderedItems[0].LastStaff.ID).Name;
 			lbDetail.text = t_SDT + " " + Localization.Get("from") + " " + go.adapter.NoteText;
 
 			// strFees is not rebuilt in this branch, so the width keeps the value left by the last
@@ -248,8 +248,8 @@ public class Layout_TableOrdersCell : LayoutCell {
 					lbQuan.transform.localScale = new Vector3(1f, 1f, 1f);
 				} else {
 					lbQuan.text = "\n" + go.adapter.Scale.ToString() + "[c][bebebe]kg[-][/c]" + " " + "[c][bebebe]x[-][/c]" + go.adapter.Quan;
-					float t_hmm = 0.7f;
-					lbQuan.transform.localScale = new Vector3(t_hmm, t_hmm, 1);
+					float t_scale = 0.7f;
+					lbQuan.transform.localScale = new Vector3(t_scale, t_scale, 1);
 				}
 			} else {
 				lbQuan.text = "[c][bebebe]x[-][/c]" + go.adapter.Quan;

@@ -132,8 +132,7 @@ public class Operator : MonoBehaviour
 
         nextCheckUpdate = RealTime.time + 60f;
 
-        bool updateAvailable = Updator.UpdateAvailable;
-        if (updateAvailable)
+        if (Updator.UpdateAvailable)
         {
 
             MGUI.LoadingDone();
@@ -271,8 +270,7 @@ public class Operator : MonoBehaviour
 
         if (message.Length > 512)
         {
-            string cm = message.Remove(512);
-            FWLogs.Add(cm);
+            FWLogs.Add(message.Remove(512));
         }
         else
         {
@@ -296,8 +294,7 @@ public class Operator : MonoBehaviour
 
         if (message.Length > 512)
         {
-            string cm = message.Remove(512);
-            FWLogs.Add(topic + "\n" + trace + "\n" + cm + "\n");
+            FWLogs.Add(topic + "\n" + trace + "\n" + message.Remove(512) + "\n");
         }
         else
         {
@@ -316,9 +313,9 @@ public class Operator : MonoBehaviour
     /// Unity passes true when the app gains focus, so the current table is unlocked on regaining
     /// focus.
     /// </summary>
-    private void OnApplicationFocus(bool paused)
+    private void OnApplicationFocus(bool hasFocus)
     {
-        if (paused && MGUI.CurTable != null)
+        if (hasFocus && MGUI.CurTable != null)
         {
             UnityEngine.Debug.Log("UNLOCK from PAUSED");
             Table.UnlockASync(MGUI.CurTable);
@@ -339,10 +336,10 @@ public class Operator : MonoBehaviour
             return;
         }
         MGUI.UIState = GUIState.ShopLogin;
-        bool itdr = Shop.IsSlaveModeReady;
+        bool slaveModeReady = Shop.IsSlaveModeReady;
         // The token switch button shows only when slave mode is ready.
-        buttSwitchToken.SetActive(itdr);
-        if (useToken && itdr)
+        buttSwitchToken.SetActive(slaveModeReady);
+        if (useToken && slaveModeReady)
         {
             string sToken = Shop.GenerateSlaveToken();
             Debug.Log("token " + sToken);

@@ -455,7 +455,7 @@ public class TransitionTableOperations : MonoBehaviour
         }
         for(int i = 0; i < itemsA.Count; i++)
         {
-            SplitObj ent = GetEntFromPoolOrCreateNew();
+            SplitObj ent = GetFreeEntFromPool();
             if(ent==null)
             {
                 ent = NGUITools.AddChild(scrollParent.gameObject, listPrefab).GetComponent<SplitObj>();
@@ -483,7 +483,7 @@ public class TransitionTableOperations : MonoBehaviour
         }
         for (int i = 0; i < itemsB.Count; i++)
         {
-            SplitObj ent = GetEntFromPoolOrCreateNew();
+            SplitObj ent = GetFreeEntFromPool();
             if (ent == null)
             {
                 ent = NGUITools.AddChild(scrollParent.gameObject, listPrefab).GetComponent<SplitObj>();
@@ -691,7 +691,7 @@ public class TransitionTableOperations : MonoBehaviour
     /// Returns the first pooled row with no data, or null when all are in use so that the caller
     /// creates a new one.
     /// </summary>
-    private SplitObj GetEntFromPoolOrCreateNew()
+    private SplitObj GetFreeEntFromPool()
     {
         for(int i=0;i<Objs.Count;i++)
         {

@@ -109,18 +109,18 @@ namespace Coffee.Automations
 								}
 							}
 
-							var names			= Cache<ulong, PrinterData>.Values;
+							var printers		= Cache<ulong, PrinterData>.Values;
 							var page			= new PrintPage(0, frags);
 							var foundPrinter	= false;
 
 							// Tries each default printer until one prints; the queue position
 							// advances only on success.
-							for (int k = 0; k < names.Length; k++)
+							for (int k = 0; k < printers.Length; k++)
 							{
-								if (names[k].IsDefault)
+								if (printers[k].IsDefault)
 								{
-									page.Width = names[k].PaperWidth;
-									if (page.Print(names[k].Name))
+									page.Width = printers[k].PaperWidth;
+									if (page.Print(printers[k].Name))
 									{
 										lastQueueId			= datas[i].ID;
 

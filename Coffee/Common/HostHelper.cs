@@ -334,14 +334,14 @@ namespace Coffee.Common {
         // Order file names carry the 6-digit yyMMdd day folder before the first "-".
         // GetOrderFilePath uses those six characters as the folder name.
         if(file.IndexOf("-") != 6) return;  // "-" is at the 7th position.
-        string dir = GetOrderFilePath(file);
-        if(dir == null) return;
-        if(!File.Exists(dir)) return;
+        string path = GetOrderFilePath(file);
+        if(path == null) return;
+        if(!File.Exists(path)) return;
 
         OrderData order = null;
         OrderedItemData[] items = null;
         try {
-          MemoryStream stream = new MemoryStream(File.ReadAllBytes(dir));
+          MemoryStream stream = new MemoryStream(File.ReadAllBytes(path));
           order = Serializer.DeserializeWithLengthPrefix<OrderData>(stream);
           long orderLength = stream.Position;
           try {
@@ -753,11 +753,11 @@ namespace Coffee.Common {
 
     public static bool DeleteOrder(string file) {
       if(file.IndexOf("-") != 6) return false;  // "-" is at the 7th position.
-      string dir = GetOrderFilePath(file);
-      if(dir == null) return false;
+      string path = GetOrderFilePath(file);
+      if(path == null) return false;
 
       try {
-        File.Delete(dir);
+        File.Delete(path);
         return true;
       } catch(IOException e) {
         return false;
@@ -799,8 +799,7 @@ namespace Coffee.Common {
 
       dir = Path.Combine(dir, day.ToString("yyMMdd"));
       if(!Directory.Exists(dir)) return 0;
-      var paths = Directory.GetFiles(dir, "*.o");
-      return paths.Length;
+      return Directory.GetFiles(dir, "*.o").Length;
     }
 
     public static FinishedOrder[] GetFinishedOrders(DateTime day, int limit, int offset) {

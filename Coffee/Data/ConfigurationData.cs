@@ -53,7 +53,7 @@ namespace Coffee.Data
         /// </summary>
         public static ConfigurationData Create(
             ulong shopID, ulong defaultCurrencyID, string defaultCurrencyFormat, 
-            bool hideIncomeMode, bool allowFreeExtraAndDiscount, bool userBartenderMode,
+            bool hideIncomeMode, bool allowFreeExtraAndDiscount, bool useBartenderMode,
             uint cancelablePeriod, WorkingDays workingDays, DateTime openTime, DateTime closeTime, double timeZoneOffset,
             string numberDecimalSeparator, string numberGroupSeparator, uint numberGroupSize,
             uint paperWidth, string shopName, string shopAddress, PrintOptions printOptions,
@@ -61,14 +61,14 @@ namespace Coffee.Data
             DateTime creationTime, DateTime lastUpdate )
         {
             // Every value is stored as given, with no validation of ranges or nulls.
-            var config = new ConfigurationData( )
+            return new ConfigurationData( )
             {
                 ShopID                  = shopID,
                 DefaultCurrencyID       = defaultCurrencyID,
                 DefaultCurrencyFormat   = defaultCurrencyFormat,
                 HideIncomeMode          = hideIncomeMode,
                 AllowFreeExtraAndDiscount = allowFreeExtraAndDiscount,
-                UseBartenderMode        = userBartenderMode,
+                UseBartenderMode        = useBartenderMode,
                 WorkingDays             = workingDays,
                 OpenTime                = openTime,
                 CloseTime               = closeTime,
@@ -87,8 +87,6 @@ namespace Coffee.Data
                 CancelablePeriod        = cancelablePeriod,
                 MenuBackgroundColor     = menuBGColor
             };
-            
-            return config;
         }
         #endregion /Constructors
     }

@@ -250,9 +250,9 @@ namespace Coffee.Services
                         }
 
                         // BillHeader
-                        var heaserBitmap = Communicator.Request<byte[]>(Client.HostAddress, "Host.GetBillHeader", null, null);
+                        var headerBitmap = Communicator.Request<byte[]>(Client.HostAddress, "Host.GetBillHeader", null, null);
 
-                        if (heaserBitmap != null)
+                        if (headerBitmap != null)
                         {
                             // A failed write of the bill header image is ignored; configuration is
                             // still applied.
@@ -263,7 +263,7 @@ namespace Coffee.Services
                                 if (!Directory.Exists(global))
                                     Directory.CreateDirectory(global);
 
-                                File.WriteAllBytes(Path.Combine(global, "bill-header.jpg"), heaserBitmap);
+                                File.WriteAllBytes(Path.Combine(global, "bill-header.jpg"), headerBitmap);
                             }
                             catch (IOException) { }
                         }
