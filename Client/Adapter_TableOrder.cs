@@ -107,7 +107,7 @@ public class Adapter_TableOrder : Adapter
 			return;
 		}
 
-		curOrderLastUpdate = ((BusinessData<Order, OrderData>)order).LastUpdate;
+		curOrderLastUpdate = order.LastUpdate;
 
 		if (!go.TrashTable)
 		{
@@ -193,13 +193,11 @@ public class Adapter_TableOrder : Adapter
 				{
 					if (j < curChildAdapters[i].orderedItems.Count)
 					{
-						var newUpdate = new OrderedItemUpdateData(curChildAdapters[i].orderedItems[j], curChildAdapters[i].Fee, curChildAdapters[i].Disc);
-						updates.Add(newUpdate);
+						updates.Add(new OrderedItemUpdateData(curChildAdapters[i].orderedItems[j], curChildAdapters[i].Fee, curChildAdapters[i].Disc));
 					}
 					else
 					{
-						var newAdd = OrderingItem.Create(curChildAdapters[i].MIID, curChildAdapters[i].Fee, curChildAdapters[i].Disc, curChildAdapters[i].Scale, string.Empty);
-						adds.Add(newAdd);
+						adds.Add(OrderingItem.Create(curChildAdapters[i].MIID, curChildAdapters[i].Fee, curChildAdapters[i].Disc, curChildAdapters[i].Scale, string.Empty));
 					}
 				}
 			}

@@ -279,8 +279,7 @@ public class GO_TableOrder : GraphicalObject { public const float TimeToBackToTa
 					olditemsToCancel.Add(ctoGroup.orderedItems[j]);
 				}
 				else {
-					OrderingItem newOi = OrderingItem.Create (ctoGroup.MIID, ctoGroup.Fee, ctoGroup.Disc, ctoGroup.Scale, MT.LinesToComas(ctoGroup.NoteText));
-					orderingItems.Add (newOi);
+					orderingItems.Add (OrderingItem.Create (ctoGroup.MIID, ctoGroup.Fee, ctoGroup.Disc, ctoGroup.Scale, MT.LinesToComas(ctoGroup.NoteText)));
 				}
 			}
 		}

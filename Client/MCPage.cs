@@ -133,8 +133,7 @@ public abstract class MCPage<T> : MCView<T> {
 		// instead.
 		while (Entities.Count < visibleEntCount) {			
 			GameObject go = NGUITools.AddChild (EntityParent.gameObject, EntityPrefab);
-			MCEntity<T> y = go.GetComponent<MCEntity<T>> ();
-			Entities.Add (y);
+			Entities.Add (go.GetComponent<MCEntity<T>> ());
 		}
 		for(int i = visibleEntCount; i < Entities.Count;i++)
 			Entities[i].gameObject.SetActive(false);

@@ -507,8 +507,7 @@ public class MT
 
     public static Vector3 VecClone(Vector3 org)
     {
-        Vector3 v3 = new Vector3(org.x, org.y, org.z);
-        return v3;
+        return new Vector3(org.x, org.y, org.z);
     }
 
     /// <summary>

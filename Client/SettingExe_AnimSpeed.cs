@@ -17,8 +17,7 @@ public class SettingExe_AnimSpeed : SettingExecutioner {
       // Tweens are gathered only once, so running init again does not add duplicates.
       if (this.compsTw.Count == 0)
          for (int i = 0; i < this.twTargets.Length; i++) {
-            var tws = this.twTargets[i].GetComponents<UITweener>();
-            this.compsTw.AddRange(tws);
+            this.compsTw.AddRange(this.twTargets[i].GetComponents<UITweener>());
          }
    }
 

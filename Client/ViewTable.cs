@@ -529,7 +529,7 @@ public class EntityMenu : MCEntity<MenuItem>
             lb.bitmapFont = fontSmall;
             lb.fontSize = fontSmall.defaultSize;
             lb.pivot = UIWidget.Pivot.Top;
-            lb.width = (int)(wg.width - 20);
+            lb.width = wg.width - 20;
             // Places the label top below the image by 20% of the space between the image bottom
             // and the tile bottom.
             MT.VecPos(lb.transform, 2, img.transform.localPosition.y - img.height * 0.5f - (wg.height - ((img.transform.localPosition.y * -1) + (img.height * 0.5f))) * 0.2f);
@@ -539,8 +539,8 @@ public class EntityMenu : MCEntity<MenuItem>
             lb.bitmapFont = fontBig;
             lb.fontSize = fontBig.defaultSize;
             lb.pivot = UIWidget.Pivot.Center;
-            lb.width = (int)(img.width - 20);
-            lb.height = (int)(img.height - 20);
+            lb.width = img.width - 20;
+            lb.height = img.height - 20;
             MT.VecPos(lb.transform, 2, img.transform.localPosition.y);
         }
     }
@@ -822,7 +822,7 @@ public class EntityTable : MCEntity<Table>
 
 		// The icon sits 9 px in from the circle's top-left.
 		MT.VecPos2 (lbIcon.transform, (bg.width * -0.5f) + 9, (bg.width * 0.5f) - 9);
-        lb.width = (int)(bg.width - 10);
+        lb.width = bg.width - 10;
     }
 
 	protected override void OnReSet ()

@@ -28,7 +28,7 @@ namespace Coffee.Data
             if ( conversion == 0 )
                 return null;
 
-            var currency = new CurrencyData
+            return new CurrencyData
             {
                 ID           = id,
                 Name         = name,
@@ -37,8 +37,6 @@ namespace Coffee.Data
                 LastUpdate   = lastUpdate,
                 FormatString = formatString
             };
-
-            return currency;
         }
         #endregion
 

@@ -24,14 +24,12 @@ namespace Coffee.Data
         /// </summary>
         public static LoginResultData Create( LoginResultStates state, string credentialID, ulong subjectID )
         {
-            var data = new LoginResultData
+            return new LoginResultData
             {
                 State = state,
                 CredentialID = credentialID,
                 SubjectID = subjectID
             };
-
-            return data;
         }
         #endregion /Constructors
     }

@@ -42,15 +42,13 @@ namespace Coffee.Data
             if ( text == string.Empty )
                 return null;
 
-            var note = new NoteData
+            return new NoteData
             {
                 ID       = id,
                 Text     = CultureInfo.CurrentCulture.TextInfo.ToTitleCase( string.Join( " ", text.Split( new[] { " " }, StringSplitOptions.RemoveEmptyEntries ) ) ),
                 HitCount = hitCount,
                 LastUpdate = lastUpdate
             };
-
-            return note;
         }
 
         public static NoteData Create( ulong id, string text, DateTime lastUpdate )

@@ -28,7 +28,7 @@ namespace Coffee.Data
 
         public static StaffData Create( ulong id, string name, string password, StaffPermissions permissions, DateTime creationTime, DateTime lastUpdate )
         {
-            var user = new StaffData( )
+            return new StaffData( )
             {
                 ID          = id,
                 Name        = name,
@@ -37,8 +37,6 @@ namespace Coffee.Data
                 CreationTime = creationTime,
                 LastUpdate  = lastUpdate
             };
-            
-            return user;
         }
 
         /// <summary>

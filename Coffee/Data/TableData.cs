@@ -29,7 +29,7 @@ namespace Coffee.Data
         /// </summary>
         public static TableData Create( ulong id, string name, ulong group, TableStates state, DateTime creationTime, DateTime lastUpdate )
         {
-            var table = new TableData
+            return new TableData
             {
                 ID          = id,
                 Name        = name,
@@ -39,8 +39,6 @@ namespace Coffee.Data
                 LastUpdate  = lastUpdate,
                 LastLockChanged = lastUpdate
             };
-
-            return table;
         }
 #endregion
 

@@ -17,9 +17,7 @@ namespace Coffee.Services
 	{
         protected override decimal Process(ServiceRequestInfo<String> info)
         {
-	        decimal data = Client.Request<String, decimal>("Host.ScaleOrderedItem", "");
-
-			return data;
+	        return Client.Request<String, decimal>("Host.ScaleOrderedItem", "");
         }
 	}
 

@@ -23,7 +23,7 @@ namespace Coffee.Services
                 // request fails. Updates returned by the host are applied only on a client,
                 // because a host already holds the data.
                 ClientHelper.ClearTableLocks();
-                TableData[] data = Client.Request<Table[], TableData[]>("Host.UnlockTables", info.Data, (TableData[])null);
+                TableData[] data = Client.Request<Table[], TableData[]>("Host.UnlockTables", info.Data, null);
                 if (data != null && !Networking.Host.Started)
                     DataHelper<TableData>.Update(data, true);
             }
