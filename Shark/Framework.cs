@@ -354,7 +354,7 @@ namespace Shark
                 {
                     // Reading the attributes creates their instances, so SharkServiceAttribute
                     // constructors register services as a side effect.
-                    object[] sInitializer = CustomRegisteredAssemblies[i].GetCustomAttributes(typeof(SharkComponentAttribute), false);
+                    CustomRegisteredAssemblies[i].GetCustomAttributes(typeof(SharkComponentAttribute), false);
                 }
                 CustomRegisteredAssemblies.Clear();
 

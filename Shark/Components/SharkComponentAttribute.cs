@@ -34,7 +34,7 @@ namespace Shark.Components
                     {
                         // Reading the attributes builds their instances, and those constructors
                         // perform the registrations.
-                        object[] sInitializer = a.GetCustomAttributes(typeof(SharkComponentAttribute), false);
+                        a.GetCustomAttributes(typeof(SharkComponentAttribute), false);
                     }
 
                 }
