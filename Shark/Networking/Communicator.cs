@@ -67,6 +67,11 @@ namespace Shark.Networking
         }
 
         /// <summary>
+        /// Largest request data in bytes that a peer may send; a longer one is refused unread
+        /// </summary>
+        private const long MaxRequestLength = 64 * 1024 * 1024;
+
+        /// <summary>
         /// Time in millieseconds for network connection to open
         /// </summary>
         public static int ConnectionTimeout { get; set; }
@@ -343,7 +348,9 @@ namespace Shark.Networking
                         {
                             long requestLength = reader.ReadInt64();
 
-                            if (requestLength > -1)
+                            if (requestLength > MaxRequestLength)
+                                status = CommunicationResults.MalformedRequestData;
+                            else if (requestLength > -1)
                             {
                                 while (serialized.Length < requestLength)
                                 {
