@@ -128,6 +128,29 @@ namespace Coffee.Common
             }
         }
 
+        /// <summary>
+        /// Releases only the given tables from the lock set; null entries or a null array release
+        /// nothing.
+        /// </summary>
+        public static void Unlock(params Table[] tables)
+        {
+            lock (LockedTables)
+            {
+                if (tables == null)
+                {
+                    return;
+                }
+
+                for (var i = 0; i < tables.Length; i++)
+                {
+                    if (tables[i] != null)
+                    {
+                        LockedTables.Remove(tables[i].ID);
+                    }
+                }
+            }
+        }
+
         public static void ClearTableLocks()
         {
             lock (LockedTables)

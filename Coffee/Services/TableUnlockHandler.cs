@@ -19,10 +19,10 @@ namespace Coffee.Services
                 return false;
             lock (DataHelper<TableData>.Locker)
             {
-                // Local locks are cleared before the host replies, so they are gone even if the
-                // request fails. Updates returned by the host are applied only on a client,
-                // because a host already holds the data.
-                ClientHelper.ClearTableLocks();
+                // The given tables' local locks are released before the host replies, so they are
+                // gone even if the request fails; locks on other tables stay. Updates returned by
+                // the host are applied only on a client, because a host already holds the data.
+                ClientHelper.Unlock(info.Data);
                 TableData[] data = Client.Request<Table[], TableData[]>("Host.UnlockTables", info.Data, null);
                 if (data != null && !Networking.Host.Started)
                     DataHelper<TableData>.Update(data, true);

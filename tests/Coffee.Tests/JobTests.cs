@@ -66,6 +66,15 @@ namespace Coffee.Tests
             Assert.True(table.IsLockedByCurrentClient);
             Assert.True(table.Unlock());
             Assert.False(table.IsLockedByCurrentClient);
+
+            // Of two tables locked together, unlocking one keeps the other's lock until it is
+            // unlocked in turn.
+            var other = Table("T3");
+            Assert.True(Coffee.Business.Table.Lock(table, other));
+            Assert.True(table.Unlock());
+            Assert.True(other.IsLockedByCurrentClient);
+            Assert.True(other.Unlock());
+            Assert.Null(other.Locker);
         }
 
         [Fact]
