@@ -101,11 +101,11 @@ public class GO_MenuGroups : GraphicalObject
 	
 	protected override void OnTurnVisible ()
 	{
+		Rect.alpha = 1f;
+		
 		// Highlighting applies only when the table order is docked or mini.
 		if (go_TableOrder.stt != Stt.Dock && go_TableOrder.stt != Stt.Mini)
 			return;
-		
-		Rect.alpha = 1f;
 		
 		for (int n = 0; n < layoutL.Cells.Count; n++)
 		{

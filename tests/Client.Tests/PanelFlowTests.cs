@@ -90,5 +90,37 @@ namespace Client.Tests
             Assert.Null(prompt.adapter);
             UnityEngine.Object.Destroy(prompt.gameObject);
         }
+
+        [Fact]
+        public void MenuGroupPickerTurnsVisibleBesideAFloatingOrder()
+        {
+            SettingExe_AnimSpeed.TransDuration = 0.05f;
+            MGUI.whl = Add<UIWidget>(null);
+            MGUI.whl.height = 1536;
+            var picker = Add<GO_MenuGroups>(null);
+            var content = Add<UIPanel>(picker.gameObject);
+            picker.ContentGr = content.gameObject;
+            picker.Rect = content;
+            picker.viewMenu = Add<ViewMenu>(null);
+            picker.go_TableOrder = Add<GO_TableOrder>(null);
+            picker.go_TableOrder.stt = Stt.Float;
+            var cellPrefab = Add<GO_MenuGroupsCell>(null);
+            cellPrefab.layoutC = new Layout_MenuGroupsCell { lb = Add<UILabel>(cellPrefab.gameObject), bg = Add<UISprite>(cellPrefab.gameObject) };
+            picker.adapter = new Adapter_MenuGroups();
+            picker.layoutL = new Layout_MenuGroups
+            {
+                padBG = Add<UISprite>(content.gameObject), goPadDim = new GameObject(), scroll = Add<UIScrollView>(content.gameObject),
+                CellParent = content.gameObject, CellPrefab = cellPrefab.gameObject, Padding = 10,
+            };
+            var pad = Add<UIWidget>(picker.gameObject).gameObject;
+            pad.AddComponent<UIPlayTween>();
+            picker.trans = new Trans_MenuGroups { GrTransObj = pad, twPadH = pad.AddComponent<TweenHeight>(), twPadW = pad.AddComponent<TweenWidth>() };
+
+            // Opened from the menu while the order floats, the picker lists the groups and shows.
+            picker.Show();
+            RunUntil(() => picker.vState == ViewState.Shown);
+            Assert.Single(picker.layoutL.Cells);
+            Assert.Equal(1f, picker.Rect.alpha);
+        }
     }
 }
